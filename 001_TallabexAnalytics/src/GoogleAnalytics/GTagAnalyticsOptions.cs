@@ -1,0 +1,17 @@
+namespace Tallabex.Analytics.GoogleAnalytics;
+
+/// <summary>
+/// 【GtagアナリティクスOptions】
+/// </summary>
+public class GTagAnalyticsOptions
+{
+    /// <summary>
+    /// 有効/無効
+    /// </summary>
+    public bool IsEnabled { get; set; }
+
+    /// <summary>
+    /// 追跡ID
+    /// </summary>
+    public string? TrackingId { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Tallabex.GuestPortal.Services
+{
+    public partial interface IContentLoader
+    {
+    }
+}
