@@ -8,7 +8,7 @@ using Tallabex.GuestPortal.Users.Dtos;
 namespace Tallabex.GuestPortal.Shared.Pages.Auth;
 
 [AllowAnonymous]
-public class ForgotPasswordView : BaseView
+public partial class ForgotPasswordView : BaseView
 {
     protected readonly AsyncReactiveCommand ResetPasswordCommand;
     string Description;

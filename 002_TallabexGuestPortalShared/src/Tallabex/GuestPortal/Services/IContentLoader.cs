@@ -8,7 +8,7 @@ namespace Tallabex.GuestPortal.Services;
 /// <summary>
 /// Loads CMS pages, archives, posts and content blocks by slug or type.
 /// </summary>
-public interface IContentLoader
+public partial interface IContentLoader
 {
 	Task<TPageType> LoadPageAsync<TPageType>(CancellationToken cancellationToken = default)
 		where TPageType : PageBaseDto, new();
