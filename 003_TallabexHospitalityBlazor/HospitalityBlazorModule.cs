@@ -1,5 +1,7 @@
-using Tallabex.Analytics;
+using Tallabex.AspNetCore.WebAssembly.Theming.Navigation;
 using Tallabex.AspNetCore.WebAssembly.Theming.Routing;
+using Tallabex.GuestPortal.Shared;
+using Tallabex.GuestPortal.Shared.Themes;
 using Tallabex.Modularity;
 
 namespace Tallabex.Hospitality.Blazor;
@@ -7,11 +9,23 @@ namespace Tallabex.Hospitality.Blazor;
 /// <summary>
 /// The startup module of the hospitality portal; the module engine runs its dependencies first.
 /// </summary>
-[DependsOn(typeof(AnalyticsModule))]
+[DependsOn(typeof(SharedModule))]
 public sealed class HospitalityBlazorModule : Module
 {
     public override void ConfigureServices(ServiceConfigurationContext context)
     {
         Configure<RouterOptions>(options => options.AppAssembly = typeof(HospitalityBlazorModule).Assembly);
+        ThemeRegister.ConfigureThemes(context.Services);
+
+        // The signed-in guest's menu in the header.
+        Configure<MenuOptions>(options => options.Get("User").Items.AddRange(
+        [
+            new ApplicationMenuItem("AccountDetails", "Account details", "profile/account-details"),
+            new ApplicationMenuItem("Messages", "Messages", "profile/messages"),
+            new ApplicationMenuItem("PurchaseHistory", "Purchase history", "profile/purchase-history"),
+            new ApplicationMenuItem("Invoices", "Invoices", "profile/invoices"),
+            new ApplicationMenuItem("PaymentType", "Payment type", "profile/payment-type"),
+            new ApplicationMenuItem("ChangePassword", "Change password", "profile/change-password"),
+        ]));
     }
 }

@@ -1,5 +1,9 @@
 // Stand-in for the portal's back end: one process on 127.0.0.1 that serves the WebAssembly client
-// (hosted model) and the endpoints the client calls.
+// (hosted model) and the endpoints the client calls, on in-memory data loaded at start from
+// seed.json beside it.
+using System.Text.Json;
+using Tallabex.GuestPortal.Server.Endpoints;
+
 namespace Tallabex.GuestPortal.Server;
 
 public static class Program
@@ -16,11 +20,18 @@ public static class Program
         });
         // Maps the client's static web assets outside the Development environment too.
         builder.WebHost.UseStaticWebAssets();
+        builder.Services.AddSingleton(_ => PortalStore.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
+        builder.Services.AddSignalR();
+        builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNameCaseInsensitive = true);
 
         var app = builder.Build();
         app.UseBlazorFrameworkFiles();
         app.UseStaticFiles();
+        app.MapShellEndpoints();
+        app.MapHub<InboxHub>(InboxHub.Path);
         app.MapFallbackToFile("index.html");
         return app;
     }
+
+    public static readonly JsonSerializerOptions Json = new(JsonSerializerDefaults.Web);
 }

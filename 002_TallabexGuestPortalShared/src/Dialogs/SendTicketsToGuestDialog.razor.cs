@@ -119,7 +119,7 @@ public class SendTicketsToGuestDialog : BaseDialogView
                 StashId = Invitation.StashId,
                 Email = Invitation.Email,
                 FullName = Invitation.Name,
-                Status = Invitation.Status,
+                Status = Invitation.Status.ToString(),
                 SeatIds = seatIds
             };
 

@@ -35,6 +35,18 @@ namespace Tallabex.GuestPortal.Shared.Extensions
             return dialog.ShowSuccessBox(messageBoxOptions, options);
         }
 
+        /// <summary>
+        /// The same box with the confirm button's text named confirmationText.
+        /// </summary>
+        public static Task<bool?> ShowSuccessBox(
+            this IDialogService dialog,
+            string title,
+            OneOf<string, MarkupString> message,
+            string cancelText,
+            string confirmationText,
+            DialogOptions options = null)
+            => dialog.ShowSuccessBox(title, message, yesText: confirmationText, cancelText: cancelText, options: options);
+
         public static async Task<bool?> ShowSuccessBox(
             this IDialogService dialog,
             MessageBoxOptions messageBoxOptions,

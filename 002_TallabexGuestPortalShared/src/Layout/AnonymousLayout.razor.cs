@@ -76,6 +76,12 @@ namespace Tallabex.GuestPortal.Shared.Layout
             await base.OnAfterRenderAsync(firstRender);
         }
 
+        public async ValueTask DisposeAsync()
+        {
+            await MainHub.Disconnect();
+            Dispose();
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (ContentStore.Site.Value is null)

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Routing;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
-using Tallabex.AspNetCore.Components.Disposables;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.Cms.Dtos;
 using Tallabex.Cms.Models;

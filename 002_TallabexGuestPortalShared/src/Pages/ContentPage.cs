@@ -16,7 +16,6 @@ using Tallabex.GuestPortal.Services;
 using Tallabex.GuestPortal.Shared.Helpers;
 using Tallabex.GuestPortal.Shared.Stores;
 using Tallabex.Modularity;
-using Tallabex.Settings;
 
 namespace Tallabex.GuestPortal.Shared.Pages;
 

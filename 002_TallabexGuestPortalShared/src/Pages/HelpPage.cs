@@ -105,7 +105,7 @@ public sealed class HelpPage : ContentPage<HelpPageDto>
         builder.CloseElement();
     }
 
-    private static void BuildFaqsPanel(RenderTreeBuilder builder, FaqsBlockDto faqsBlock)
+    private void BuildFaqsPanel(RenderTreeBuilder builder, FaqsBlockDto faqsBlock)
     {
         builder.OpenComponent<ExpansionPanel>(23);
         builder.AddAttribute(24, "Name", faqsBlock.Id);
@@ -122,7 +122,7 @@ public sealed class HelpPage : ContentPage<HelpPageDto>
         builder.CloseComponent();
     }
 
-    private static void BuildFaqsTitle(RenderTreeBuilder builder, FaqsBlockDto faqsBlock)
+    private void BuildFaqsTitle(RenderTreeBuilder builder, FaqsBlockDto faqsBlock)
     {
         builder.OpenElement(30, "span");
         builder.AddAttribute(31, "class", "inline-flex items-center justify-center pr-4");

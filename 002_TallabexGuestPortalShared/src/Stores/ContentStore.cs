@@ -28,8 +28,10 @@ public class ContentStore : DisposableObject, IContentStore
         INavigationState navigation,
         IHttpClientProxy httpClientProxy,
         ICookieService cache,
-        IStateService stateService)
+        IStateService stateService,
+        ILogger<ContentStore> logger)
     {
+        this.Logger = logger;
         this.Navigation = navigation;
         this.Http = httpClientProxy;
         this.StateService = stateService;
@@ -48,6 +50,8 @@ public class ContentStore : DisposableObject, IContentStore
     public IStateService StateService { get; }
 
     protected ICookieService StorageService { get; }
+
+    protected ILogger<ContentStore> Logger { get; }
 
     public IReadOnlyReactiveProperty<RoutedContentBaseDto?> CurrentPage => this._currentPage;
 
@@ -68,6 +72,9 @@ public class ContentStore : DisposableObject, IContentStore
             this._contents[content.TypeId] = (GenericContentDto)(ContentBaseDto)content;
         }
     }
+
+    public T? GetContent<T>(string type) where T : GenericContentDto
+        => this._contents.GetValueOrDefault(type) as T;
 
     public T? GetPage<T>(string? slug) where T : RoutedContentBaseDto
     {

@@ -433,7 +433,7 @@ public class PreorderStore : DisposableObject, IMenu
         }
     }
 
-    public void SetState(bool state) => Changed.Value = state;
+    public void SetState(bool save) => Changed.Value = save;
 
     public void SetServingTime(DateTime? time)
     {

@@ -81,6 +81,8 @@ public static class ModuleEngineExtensions
     {
         var engine = new ModuleEngine(typeof(TStartupModule));
         services.AddSingleton<IModuleEngine>(engine);
+        // Modules read the configuration from the services while they configure them.
+        services.AddSingleton(configuration);
         services.AddFrameworkCore();
         engine.ConfigureServices(services, configuration);
         return engine;

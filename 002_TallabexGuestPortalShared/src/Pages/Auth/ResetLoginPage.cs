@@ -13,7 +13,6 @@ using Tallabex.GuestPortal.Services;
 using Tallabex.GuestPortal.Shared.Components;
 using Tallabex.GuestPortal.Shared.Errors;
 using Tallabex.GuestPortal.Shared.Extensions;
-using Tallabex.GuestPortal.Shared.Services;
 using Tallabex.GuestPortal.Users.Dtos;
 
 namespace Tallabex.GuestPortal.Shared.Pages.Auth;

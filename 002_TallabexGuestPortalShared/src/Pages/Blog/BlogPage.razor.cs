@@ -19,6 +19,8 @@ namespace Tallabex.GuestPortal.Shared.Pages.Blog;
 
 public sealed partial class BlogPage : ContentPage<BlogPageDto>
 {
+    private string _slug = "blog";
+
     public override string Slug
     {
         get => _slug;

@@ -13,10 +13,9 @@ using Tallabex.Cms.Models;
 using Tallabex.Cms.Pages;
 using Tallabex.Cms.Posts;
 using Tallabex.Cms.Regions;
-using Tallabex.GuestPortal.Shared.Banners;
 using Tallabex.GuestPortal.Shared.ContentManagement.Blocks;
 using Tallabex.GuestPortal.Shared.Components;
-using Tallabex.GuestPortal.Shared.ContentManagement.Components;
+using Tallabex.GuestPortal.Shared.ContentManagement.Contents;
 using Tallabex.ExceptionHandling;
 
 namespace Tallabex.GuestPortal.Shared.Pages.Blog

@@ -16,7 +16,6 @@ using Tallabex.GuestPortal.Shared.Events;
 using Tallabex.GuestPortal.Shared.Models;
 using Tallabex.GuestPortal.Shared.Pages.Orders.Modals;
 using Tallabex.GuestPortal.Shared.Stores;
-using Tallabex.GuestPortal.Shared.Views;
 using Tallabex.Models;
 using Tallabex.Ordering;
 using Tallabex.Ordering.SuiteOrders;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Reactive.Bindings.Extensions;
 using System.Reactive.Linq;
 using Tallabex.GuestPortal.Shared.Stores;
-using Tallabex.GuestPortal.Shared.Utils;
 
 namespace Tallabex.GuestPortal.Shared.Pages.Orders;
 

@@ -2,7 +2,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Orders;
 
 using Enhancements.Dtos;
 using Models;
-using Orders.Dtos;
+using Tallabex.GuestPortal.Orders.Dtos;
 using Stores;
 using Tallabex.Ordering;
 

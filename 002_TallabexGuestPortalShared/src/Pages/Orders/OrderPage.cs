@@ -24,7 +24,6 @@ using Tallabex.AspNetCore.WebAssembly.ObjectMapping;
 using Tallabex.AspNetCore.WebAssembly.Settings;
 using Tallabex.AspNetCore.WebAssembly.States;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
-using Tallabex.AspNetCore.WebAssembly.Theming.Components.Validations;
 using Tallabex.ExceptionHandling;
 using Tallabex.GuestPortal.Orders.Dtos;
 using Tallabex.GuestPortal.Shared.Components;

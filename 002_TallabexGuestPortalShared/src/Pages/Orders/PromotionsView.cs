@@ -2,7 +2,6 @@ using Reactive.Bindings;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Tallabex.AspNetCore.Components;
-using Tallabex.AspNetCore.Extensions;
 using Tallabex.AspNetCore.WebAssembly.Animation;
 using Tallabex.AspNetCore.WebAssembly.Settings;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;

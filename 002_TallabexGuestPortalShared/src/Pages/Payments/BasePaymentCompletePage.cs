@@ -1,6 +1,5 @@
 using Tallabex.AspNetCore.WebAssembly.Theming.Navigation;
 using Tallabex.GuestPortal.Shared.Helpers;
-using Tallabex.GuestPortal.Shared.Shared;
 using Tallabex.GuestPortal.Shared.Stores;
 using Tallabex.Ordering.Payments;
 using Tallabex.Payment.Gateway.WebAssembly;

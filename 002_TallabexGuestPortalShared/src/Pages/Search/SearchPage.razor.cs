@@ -107,6 +107,12 @@ namespace Tallabex.GuestPortal.Shared.Pages.Search
                 IsLoading.TurnOff();
             }
         }
+
+        public ValueTask DisposeAsync()
+        {
+            Dispose();
+            return ValueTask.CompletedTask;
+        }
     }
 
     internal class SearchRequestHelper

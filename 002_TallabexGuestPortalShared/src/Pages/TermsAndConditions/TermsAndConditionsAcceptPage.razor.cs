@@ -4,7 +4,6 @@ using Flurl.Http;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Reactive.Bindings;
-using Tallabex.AspNetCore.Components.Rendering;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.Cms.Models;
 using Tallabex.ExceptionHandling;

@@ -4,7 +4,6 @@ using Tallabex.AspNetCore.WebAssembly.Animation;
 using Tallabex.GuestPortal.Orders.Dtos;
 using Tallabex.GuestPortal.Shared.Components;
 using Tallabex.GuestPortal.Shared.Models;
-using Tallabex.GuestPortal.Shared.Models.MenuBuilder;
 using Tallabex.GuestPortal.Shared.Stores;
 using Tallabex.Ordering.SuiteOrders;
 using Microsoft.AspNetCore.Components;

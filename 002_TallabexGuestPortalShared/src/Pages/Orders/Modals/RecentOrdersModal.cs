@@ -61,7 +61,11 @@ public class RecentOrdersModal : BaseDialogView
             __builder2.AddAttribute(8, "Class", "my-6 w-full shadow-none");
             __builder2.AddAttribute(9, "ChildContent", new RenderFragment(__builder3 =>
             {
-                __Blazor.Tallabex.GuestPortal.Shared.Pages.Orders.Modals.RecentOrdersModal.TypeInference.CreateTemplateColumn_0<NamedParameter>(__builder3, 10, null, 11, "#", 12, true, 13, Align.Left, 14, new RenderFragment<GridItemContext<NamedParameter>>(context => new RenderFragment(__builder4 =>
+                __builder3.OpenComponent<TemplateColumn<NamedParameter>>(10);
+                __builder3.AddAttribute(11, "Title", "#");
+                __builder3.AddAttribute(12, "Sortable", true);
+                __builder3.AddAttribute(13, "Align", Align.Left);
+                __builder3.AddAttribute(14, "ChildContent", new RenderFragment<GridItemContext<NamedParameter>>(context => new RenderFragment(__builder4 =>
                 {
                     __builder4.OpenElement(15, "div");
                     __builder4.AddAttribute(16, "class", "flex justify-start text-left h-10");
@@ -71,8 +75,13 @@ public class RecentOrdersModal : BaseDialogView
                     __builder4.CloseElement();
                     __builder4.CloseElement();
                 })));
+                __builder3.CloseComponent();
                 __builder3.AddMarkupContent(20, "\r\n                ");
-                __Blazor.Tallabex.GuestPortal.Shared.Pages.Orders.Modals.RecentOrdersModal.TypeInference.CreateTemplateColumn_1<NamedParameter>(__builder3, 21, null, 22, "Action", 23, true, 24, Align.Left, 25, new RenderFragment<GridItemContext<NamedParameter>>(context => new RenderFragment(__builder4 =>
+                __builder3.OpenComponent<TemplateColumn<NamedParameter>>(21);
+                __builder3.AddAttribute(22, "Title", "Action");
+                __builder3.AddAttribute(23, "Sortable", true);
+                __builder3.AddAttribute(24, "Align", Align.Left);
+                __builder3.AddAttribute(25, "ChildContent", new RenderFragment<GridItemContext<NamedParameter>>(context => new RenderFragment(__builder4 =>
                 {
                     __builder4.OpenElement(26, "div");
                     __builder4.AddAttribute(27, "class", "flex justify-end ");
@@ -90,6 +99,7 @@ public class RecentOrdersModal : BaseDialogView
                     __builder4.CloseComponent();
                     __builder4.CloseElement();
                 })));
+                __builder3.CloseComponent();
             }));
             __builder2.CloseComponent();
         }));

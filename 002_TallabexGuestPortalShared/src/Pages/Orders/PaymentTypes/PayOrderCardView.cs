@@ -3,7 +3,6 @@ using Flurl.Http;
 using System.Extensions;
 using System.Reactive.Disposables;
 using Tallabex.AspNetCore.Components;
-using Tallabex.AspNetCore.Extensions;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.GuestPortal.Orders.Dtos;
 using Tallabex.Models;

@@ -24,7 +24,7 @@ public class PayInvoiceDrawdownView : BaseView
     private readonly AsyncReactiveCommand PayCommand;
 
     [Inject]
-    protected Payment.Gateway.WebAssembly.IOnlineClientPayment OnlinePayment { get; set; }
+    protected Tallabex.Payment.Gateway.WebAssembly.IOnlineClientPayment OnlinePayment { get; set; }
     
     [CascadingParameter]
     public DialogInstance Dialog { get; set; }

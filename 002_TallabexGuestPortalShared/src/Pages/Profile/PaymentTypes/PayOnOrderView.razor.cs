@@ -5,7 +5,6 @@ using Tallabex.Cms.Models;
 using Tallabex.Ordering.Guests;
 using Tallabex.GuestPortal.Shared.Components;
 using Tallabex.AspNetCore.Components;
-using Tallabex.GuestPortal.Shared.Services;
 using Tallabex.Grid.Rendering;
 using Tallabex.Grid;
 using Tallabex.Grid.Columns;

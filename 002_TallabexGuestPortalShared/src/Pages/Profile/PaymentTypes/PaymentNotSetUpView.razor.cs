@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Tallabex.AspNetCore.Components;
 using Tallabex.Cms.Models;
 using Tallabex.GuestPortal.Shared.Components;
-using Tallabex.GuestPortal.Shared.Services;
 using Tallabex.Grid;
 using Tallabex.Grid.Columns;
 using Tallabex.Grid.Defaults;

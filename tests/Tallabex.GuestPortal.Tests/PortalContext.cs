@@ -1,0 +1,66 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.Configuration;
+using Tallabex.GuestPortal.Server;
+using Tallabex.Hospitality.Blazor;
+using Tallabex.Modularity;
+
+namespace Tallabex.GuestPortal.Tests;
+
+/// <summary>The stand-in server on a free loopback port, shared by the tests of a class.</summary>
+public sealed class ServerFixture : IAsyncLifetime
+{
+    private WebApplication _app = default!;
+
+    public string BaseAddress { get; private set; } = default!;
+
+    public PortalStore Store => _app.Services.GetRequiredService<PortalStore>();
+
+    public async Task InitializeAsync()
+    {
+        _app = Program.Build(["--urls", "http://127.0.0.1:0", "--environment", "Production"]);
+        await _app.StartAsync();
+        BaseAddress = _app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First() + "/";
+    }
+
+    public async Task DisposeAsync() => await _app.DisposeAsync();
+}
+
+/// <summary>
+/// A bUnit context with the services the startup module registers, its HTTP calls going to the
+/// stand-in server, as the client boots in the browser.
+/// </summary>
+public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>
+{
+    private sealed record HostEnvironment(string BaseAddress) : IWebAssemblyHostEnvironment
+    {
+        public string Environment => "Production";
+    }
+
+    protected PortalContext(ServerFixture server, IDictionary<string, string?>? settings = null)
+    {
+        Server = server;
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        var configuration = new ConfigurationBuilder()
+            .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "client.appsettings.json"))
+            .AddInMemoryCollection(settings ?? new Dictionary<string, string?>())
+            .Build();
+        Services.AddSingleton<IWebAssemblyHostEnvironment>(new HostEnvironment(server.BaseAddress));
+        Services.AddModuleEngine<HospitalityBlazorModule>(configuration);
+    }
+
+    protected ServerFixture Server { get; }
+
+    /// <summary>Runs the modules' initialization, as the start does before the first render.</summary>
+    protected Task StartAsync() => Services.InitializeModulesAsync();
+
+    /// <summary>Signs the guest in the way the browser keeps it: the token in local storage.</summary>
+    protected string SignIn(string email)
+    {
+        var token = Server.Store.IssueToken(Server.Store.Seed.Guests.Single(g => g.Email == email));
+        JSInterop.Setup<string?>("localStorage.getItem", "access_token").SetResult(token);
+        return token;
+    }
+}
