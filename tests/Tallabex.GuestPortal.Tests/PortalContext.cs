@@ -2,7 +2,9 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.AspNetCore.Components.Infrastructure;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging.Abstractions;
 using Tallabex.GuestPortal.Server;
 using Tallabex.Hospitality.Blazor;
 using Tallabex.Modularity;
@@ -32,7 +34,7 @@ public sealed class ServerFixture : IAsyncLifetime
 /// A bUnit context with the services the startup module registers, its HTTP calls going to the
 /// stand-in server, as the client boots in the browser.
 /// </summary>
-public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>
+public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>, IAsyncLifetime
 {
     private sealed record HostEnvironment(string BaseAddress) : IWebAssemblyHostEnvironment
     {
@@ -47,11 +49,18 @@ public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>
             .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "client.appsettings.json"))
             .AddInMemoryCollection(settings ?? new Dictionary<string, string?>())
             .Build();
+        // What the WebAssembly host registers itself.
         Services.AddSingleton<IWebAssemblyHostEnvironment>(new HostEnvironment(server.BaseAddress));
+        Services.AddSingleton(new ComponentStatePersistenceManager(NullLogger<ComponentStatePersistenceManager>.Instance).State);
         Services.AddModuleEngine<HospitalityBlazorModule>(configuration);
     }
 
     protected ServerFixture Server { get; }
+
+    Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
+
+    /// <summary>Some services (the hub) can only be disposed asynchronously.</summary>
+    async Task IAsyncLifetime.DisposeAsync() => await base.DisposeAsync();
 
     /// <summary>Runs the modules' initialization, as the start does before the first render.</summary>
     protected Task StartAsync() => Services.InitializeModulesAsync();

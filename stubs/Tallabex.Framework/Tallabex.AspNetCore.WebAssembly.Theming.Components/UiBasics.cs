@@ -39,15 +39,13 @@ public abstract class ThemedComponent : BaseDomComponent
     /// <summary>Adds the captured attributes, then id, class (own classes first) and style.</summary>
     protected internal void AddRootAttributes(RenderTreeBuilder builder, string? ownClass = null, string? ownStyle = null)
     {
-        builder.OpenRegion(900);
-        builder.AddMultipleAttributes(0, OtherAttributes);
+        builder.AddMultipleAttributes(900, OtherAttributes);
         if (!string.IsNullOrEmpty(Id))
         {
-            builder.AddAttribute(1, "id", Id);
+            builder.AddAttribute(901, "id", Id);
         }
-        builder.AddAttribute(2, "class", Join(ownClass, ClassNames, Captured("class")));
-        builder.AddAttribute(3, "style", JoinStyle(ownStyle, StyleNames, Captured("style")));
-        builder.CloseRegion();
+        builder.AddAttribute(902, "class", Join(ownClass, ClassNames, Captured("class")));
+        builder.AddAttribute(903, "style", JoinStyle(ownStyle, StyleNames, Captured("style")));
     }
 
     /// <summary>A theme colour name ("primary", "surface-tertiary-darken") as CSS; literal colours pass through.</summary>

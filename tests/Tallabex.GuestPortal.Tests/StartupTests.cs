@@ -1,0 +1,31 @@
+using Microsoft.Extensions.Options;
+using Tallabex.Analytics.GoogleAnalytics;
+using Tallabex.AspNetCore.Components;
+using Tallabex.GuestPortal.Shared;
+using Tallabex.GuestPortal.Services;
+using Tallabex.GuestPortal.Shared.ContentManagement.Blocks;
+using Tallabex.GuestPortal.Shared.ContentManagement.Blocks.Custom;
+using Tallabex.GuestPortal.Shared.Stores;
+
+namespace Tallabex.GuestPortal.Tests;
+
+/// <summary>Issue 3: the start runs every module, so SharedModule's services and mappings are there.</summary>
+public class StartupTests(ServerFixture server) : PortalContext(server)
+{
+    [Fact]
+    public async Task The_startup_module_registers_the_shared_services_maps_the_blocks_and_reads_the_analytics_settings()
+    {
+        await StartAsync();
+
+        Assert.NotNull(Services.GetRequiredService<IContentLoader>());
+        Assert.NotNull(Services.GetRequiredService<IContentStore>());
+        Assert.NotNull(Services.GetRequiredService<IAppStore>());
+        Assert.NotNull(Services.GetRequiredService<PreorderStore>());
+        var mapper = Services.GetRequiredService<IComponentMapper>();
+        Assert.Equal(typeof(FaqsBlock), mapper.GetImplementation(nameof(FaqsBlock)));
+        Assert.Equal(typeof(VideoBlock), mapper.GetImplementation(nameof(VideoBlock)));
+        var gtag = Services.GetRequiredService<IOptions<GTagAnalyticsOptions>>().Value;
+        Assert.True(gtag.IsEnabled);
+        Assert.Equal("G-TALLABEX01", gtag.TrackingId);
+    }
+}
