@@ -1,5 +1,6 @@
 using Tallabex.AspNetCore.WebAssembly.Theming.Navigation;
 using Tallabex.AspNetCore.WebAssembly.Theming.Routing;
+using Tallabex.GuestPortal.Contacts.Dtos;
 using Tallabex.GuestPortal.Shared;
 using Tallabex.GuestPortal.Shared.Themes;
 using Tallabex.Modularity;
@@ -16,6 +17,8 @@ public sealed class HospitalityBlazorModule : Module
     {
         Configure<RouterOptions>(options => options.AppAssembly = typeof(HospitalityBlazorModule).Assembly);
         ThemeRegister.ConfigureThemes(context.Services);
+        // The contact form's country list: the "Countries" array of appsettings.json.
+        context.Services.Configure<CountriesDto>(context.Configuration);
 
         // The signed-in guest's menu in the header.
         Configure<MenuOptions>(options => options.Get("User").Items.AddRange(

@@ -21,6 +21,8 @@ public class Guest
     public bool HasCompletedFirstLogin { get; set; }
     public GuestDto Account { get; set; } = new();
     public ProfileUpdateDto Profile { get; set; } = new();
+    /// <summary>The token of the last password-reset link sent to the guest; used up by a reset.</summary>
+    public string? PasswordResetToken { get; set; }
 }
 
 public class SeedData
@@ -31,6 +33,18 @@ public class SeedData
     /// <summary>CMS content (error texts, banners) by type id, as the client's content DTOs' JSON.</summary>
     public Dictionary<string, JsonObject> Contents { get; set; } = new();
     public FilterDataDto EventFilter { get; set; } = new();
+    /// <summary>The guests' locations at events, the invitations they sent and the dietary options.</summary>
+    public Endpoints.InvitationData Invitations { get; set; } = new();
+    /// <summary>The guests' inbox messages, flat (threads and replies).</summary>
+    public List<Endpoints.StoredMessage> Messages { get; set; } = new();
+    /// <summary>The CMS site: pages, posts, banner contents.</summary>
+    public Endpoints.CmsSeed Cms { get; set; } = new();
+    public Endpoints.ContactSeed Contact { get; set; } = new();
+    public Endpoints.SearchSeed Search { get; set; } = new();
+    /// <summary>The guests' events, locations and menus, and the orders placed for them.</summary>
+    public Endpoints.OrderSeed Orders { get; set; } = new();
+    /// <summary>The guests' profile data: countries, history, invoices, cards, purchase orders.</summary>
+    public Endpoints.ProfileData Profile { get; set; } = new();
 }
 
 public sealed class PortalStore
@@ -43,6 +57,9 @@ public sealed class PortalStore
 
     /// <summary>Guards every change of the store.</summary>
     public object Gate { get; } = new();
+
+    /// <summary>The card billing stand-in (card payments answer unpaid unless a test sets it to approve).</summary>
+    public CardBilling Billing { get; } = new();
 
     public static PortalStore Load(string path)
         => new(JsonSerializer.Deserialize<SeedData>(File.ReadAllText(path), Program.Json)!);
@@ -81,9 +98,11 @@ public sealed class PortalStore
     }
 
     /// <summary>The guest whose unexpired token the request carries (bearer header, or access_token for the hub).</summary>
-    public Guest? CurrentGuest(HttpContext context)
+    public Guest? CurrentGuest(HttpContext context) => GuestOfToken(BearerToken(context));
+
+    /// <summary>The guest the unexpired token was issued to, or null.</summary>
+    public Guest? GuestOfToken(string? token)
     {
-        var token = BearerToken(context);
         lock (Gate)
         {
             return token is not null && _tokens.TryGetValue(token, out var issued) && issued.Expires > DateTimeOffset.UtcNow

@@ -28,6 +28,15 @@ public static class Program
         app.UseBlazorFrameworkFiles();
         app.UseStaticFiles();
         app.MapShellEndpoints();
+        app.MapProfileEndpoints();
+        app.MapPaymentTypeEndpoints();
+        app.MapOrderEndpoints();
+        app.MapInvitationEndpoints();
+        app.MapMessageEndpoints();
+        app.MapAuthEndpoints();
+        app.MapContactEndpoints();
+        app.MapSearchEndpoints();
+        app.MapCmsEndpoints();
         app.MapHub<InboxHub>(InboxHub.Path);
         app.MapFallbackToFile("index.html");
         return app;

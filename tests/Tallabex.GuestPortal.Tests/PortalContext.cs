@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Components.Infrastructure;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging.Abstractions;
 using Tallabex.GuestPortal.Server;
 using Tallabex.Hospitality.Blazor;
@@ -52,6 +53,10 @@ public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>
         // What the WebAssembly host registers itself.
         Services.AddSingleton<IWebAssemblyHostEnvironment>(new HostEnvironment(server.BaseAddress));
         Services.AddSingleton(new ComponentStatePersistenceManager(NullLogger<ComponentStatePersistenceManager>.Instance).State);
+        // bUnit's authorization placeholders give way to the portal's own.
+        Services.RemoveAll<Microsoft.AspNetCore.Authorization.IAuthorizationService>();
+        Services.RemoveAll<Microsoft.AspNetCore.Authorization.IAuthorizationPolicyProvider>();
+        Services.RemoveAll<Microsoft.AspNetCore.Components.Authorization.AuthenticationStateProvider>();
         Services.AddModuleEngine<HospitalityBlazorModule>(configuration);
     }
 

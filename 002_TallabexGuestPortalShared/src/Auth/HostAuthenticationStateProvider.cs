@@ -69,13 +69,10 @@ public class HostAuthenticationStateProvider : AuthenticationStateProvider, IHos
 		// Expires the cache first so the state built below reads the new token.
 		ResetCache();
 		AccessToken = token;
-		if (!string.IsNullOrEmpty(AccessToken))
-		{
-			await TokenProvider.SetAccessToken(AccessToken);
-			// Only a non-empty token is stored and triggers a configuration reload; null or empty
-			// skips both.
-			await _webAssemblyCached.InitializeAsync();
-		}
+		// A null or empty token removes the stored one, so signing out (or a 401) really signs out,
+		// and the configuration is reloaded for the new token either way.
+		await TokenProvider.SetAccessToken(AccessToken);
+		await _webAssemblyCached.InitializeAsync();
 
 		var t = GetAuthenticationStateAsync();
 		await t;

@@ -20,7 +20,7 @@ public class SuccessDialog : MessageBox
         {
             content.OpenComponent<global::Tallabex.AspNetCore.WebAssembly.Animation.Animation>(2);
             content.AddAttribute(3, "Effect", (AnimationEffect)Effect.FadeIn);
-            content.AddAttribute(4, "Speed", TimeSpan.FromMicroseconds(500));
+            content.AddAttribute(4, "Speed", TimeSpan.FromMilliseconds(500));
             content.AddAttribute(5, "ChildContent", (RenderFragment)(animated =>
             {
                 animated.OpenComponent<Alert>(6);

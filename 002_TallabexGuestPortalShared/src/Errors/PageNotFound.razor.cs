@@ -21,7 +21,7 @@ public partial class PageNotFound : BaseErrorPage
             var content = await PageLoader.LoadContentAsync<ErrorContentDto>(
                 "PageNotFoundContent");
 
-            message = content?.Title;
+            message = content?.Title ?? message;
 
             // An empty Id counts as no content, so Content stays null and the built-in text takes
             // over.

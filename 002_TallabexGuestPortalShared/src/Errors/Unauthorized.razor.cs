@@ -17,7 +17,7 @@ public partial class Unauthorized : BaseErrorPage
             var content = await PageLoader.LoadContentAsync<ErrorContentDto>(
                 "UnauthorizedContent");
 
-            message = content?.Title;
+            message = content?.Title ?? message;
 
             // Only content with a non-empty Id replaces Content; anything else leaves it null for
             // the built-in text below.

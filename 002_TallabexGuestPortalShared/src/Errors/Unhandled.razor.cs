@@ -27,7 +27,7 @@ public partial class Unhandled : BaseErrorPage
 
             // Message and Details are filled from the exception before the content check, but only
             // if nothing above has thrown.
-            message = content?.Title;
+            message = content?.Title ?? message;
 
             // Check if exception ...
             if (Exception != null)

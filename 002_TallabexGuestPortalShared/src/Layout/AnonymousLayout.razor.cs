@@ -66,6 +66,10 @@ namespace Tallabex.GuestPortal.Shared.Layout
         {
             if (firstRender)
             {
+                // A signed-in guest's layout opens the real-time connection (it returns at once for
+                // a guest who is signed out).
+                _ = MainHub.ConnectWithRetryAsync(TokenSource.Token);
+
                 Navigation.RegisterLocationChangingHandler(x =>
                 {
                     PageLayout.BreadcrumbItems.Clear();

@@ -164,7 +164,7 @@ public abstract class ContentPage<T> : ContentPage where T : PageBaseDto, new()
                 await base.InvokeStateHasChanged();
             }).DisposeWith(this);
 
-        ContentStore.CurrentPage.Subscribe(route => { Logger.LogInformation(route.ToString()); }).DisposeWith(this);
+        ContentStore.CurrentPage.Subscribe(route => { Logger.LogInformation(route?.ToString()); }).DisposeWith(this);
         ;
         return base.OnFirstAfterRenderAsync();
     }
@@ -232,7 +232,7 @@ public abstract class ContentPost<T> : ContentPage where T : PostBaseDto, new()
                     await base.InvokeStateHasChanged();
                 }).DisposeWith(this);
 
-        ContentStore.CurrentPage.Subscribe(route => { Logger.LogInformation(route.ToString()); }).DisposeWith(this);
+        ContentStore.CurrentPage.Subscribe(route => { Logger.LogInformation(route?.ToString()); }).DisposeWith(this);
 
         return base.OnFirstAfterRenderAsync();
     }

@@ -504,7 +504,7 @@ public class PreorderStore : DisposableObject, IMenu
     {
         if (item is null) return false;
 
-        if (Basket.Count() > 200)
+        if (Basket.Count() >= 200)
         {
             _notificationService.Warn("The maximum products in the basket is 200");
             return false;

@@ -114,7 +114,7 @@ public abstract class BaseComponent : ComponentBase, IDisposableOwner, IDisposab
         {
             await OnInitAsync();
         }
-        catch (Exception ex) when (ex is not OperationCanceledException)
+        catch (Exception ex) when (ex is not OperationCanceledException && !_disposed)
         {
             await HandleErrorAsync(ex);
         }
@@ -129,6 +129,13 @@ public abstract class BaseComponent : ComponentBase, IDisposableOwner, IDisposab
 
     protected override void OnParametersSet()
     {
+        // Blazor still calls this after an OnInitializedAsync whose error replaced (disposed) the
+        // component; the observed parameters are gone then.
+        if (_disposed)
+        {
+            return;
+        }
+
         foreach (var check in _parameterChecks)
         {
             check();
@@ -196,7 +203,7 @@ public abstract class BaseComponent : ComponentBase, IDisposableOwner, IDisposab
         {
             await action();
         }
-        catch (Exception ex) when (ex is not OperationCanceledException)
+        catch (Exception ex) when (ex is not OperationCanceledException && !_disposed)
         {
             await HandleErrorAsync(ex);
         }
@@ -228,10 +235,10 @@ public abstract class BaseComponent : ComponentBase, IDisposableOwner, IDisposab
             return;
         }
         _disposed = true;
+        // Cancelled, not disposed: work still running may read its token after this.
         TokenSource.Cancel();
         _disposables.Dispose();
         Dispose(true);
-        TokenSource.Dispose();
         GC.SuppressFinalize(this);
     }
 }

@@ -8,6 +8,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Tallabex.AspNetCore.WebAssembly.Authorization;
 using Tallabex.AspNetCore.WebAssembly.Json;
+using Tallabex.ExceptionHandling;
 using Tallabex.Pipelines;
 
 namespace Tallabex.AspNetCore.WebAssembly.Http.Client;
@@ -56,6 +57,38 @@ internal sealed class HttpClientProxy(
                     call.Request.WithOAuthBearerToken(token);
                 }
             })
-            .OnError(call => pipelineOptions.Value.ErrorCallPipelines.RunAsync(services, call));
+            .OnError(async call =>
+            {
+                await pipelineOptions.Value.ErrorCallPipelines.RunAsync(services, call);
+                // A handler that turned the failure into a typed exception has it reach the caller
+                // (Flurl would otherwise hand back the failed response as if the call succeeded).
+                if (call.ExceptionHandled && call.Exception is FlurlHttpException { InnerException: TallabexException })
+                {
+                    throw call.Exception;
+                }
+                // A request the back end refused carries its reason for the user.
+                if (!call.ExceptionHandled && call.Response is { StatusCode: >= 400 and < 500 } && await RefusalAsync(call.Response) is { } message)
+                {
+                    throw new FlurlHttpException(call, new UserFriendlyException(message));
+                }
+            });
+    }
+
+    /// <summary>The message of an error answer <c>{ "error": { "message": ... } }</c>, if it is one.</summary>
+    private static async Task<string?> RefusalAsync(IFlurlResponse response)
+    {
+        try
+        {
+            using var body = System.Text.Json.JsonDocument.Parse(await response.GetStringAsync());
+            return body.RootElement.ValueKind == System.Text.Json.JsonValueKind.Object
+                && body.RootElement.TryGetProperty("error", out var error) && error.ValueKind == System.Text.Json.JsonValueKind.Object
+                && error.TryGetProperty("message", out var message) && message.ValueKind == System.Text.Json.JsonValueKind.String
+                ? message.GetString()
+                : null;
+        }
+        catch (System.Text.Json.JsonException)
+        {
+            return null;
+        }
     }
 }

@@ -21,8 +21,9 @@ public sealed record StateValue<T>(T Value);
 
 internal sealed class StateService(PersistentComponentState state) : IStateService
 {
+    /// <summary>A null key (the site root's slug) has nothing persisted under it.</summary>
     public async Task<T> GetOrAddValue<T>(string key, Func<Task<T>> factory)
-        => state.TryTakeFromJson<T>(key, out var persisted) && persisted is not null ? persisted : await factory();
+        => key is not null && state.TryTakeFromJson<T>(key, out var persisted) && persisted is not null ? persisted : await factory();
 
     public async Task<StateValue<T>> GetOrAddWithHttpStatusCheck<T>(string key, Func<Task<T>> factory)
     {

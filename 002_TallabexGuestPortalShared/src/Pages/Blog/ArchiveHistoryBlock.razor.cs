@@ -46,7 +46,7 @@ public class ArchiveHistoryView : BaseView
             builder.OpenComponent<Banners<PostInfoDto>>(3);
             builder.AddAttribute(4, "ShowNavigation", true);
             builder.AddAttribute(5, "Items", ShownArchive);
-            builder.AddAttribute(6, "VisibleCount", VisibleCount);
+            builder.AddAttribute(6, "VisibleItemsCount", VisibleCount);
             builder.AddAttribute(7, "ChildContent", (RenderFragment<PostInfoDto>)(post => postBuilder => BuildPost(postBuilder, post)));
             builder.CloseComponent();
         }

@@ -87,7 +87,10 @@ public sealed partial class BlogPage : ContentPage<BlogPageDto>
     {
         Page = await PageLoader.LoadPageAsync<BlogPageDto>(Slug, TokenSource.Token, new Dictionary<string, string>
         {
-            ["route"] = PostRoute!
+            ["route"] = PostRoute!,
+            ["pagenum"] = Pagenum?.ToString()!,
+            ["category"] = Category!,
+            ["tag"] = PageTag!
         });
 
         // The page is stored before the not-found check, so the store can receive null or an

@@ -111,7 +111,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Blog
                 builder.AddAttribute(23, "Hero", Page.Hero);
                 builder.AddAttribute(24, "PrimaryImage", Page.PrimaryImage);
                 builder.AddAttribute(25, "PixelWidth", (int?)1024);
-                builder.AddAttribute(26, "Key", (object)Page.Id);
+                builder.SetKey(Page.Id);
                 builder.CloseComponent();
             }
             builder.CloseElement();

@@ -61,6 +61,11 @@ public class PurchaseOrderDtoValidator : AbstractValidator<PurchaseOrderDto>
             .NotNull()
             .WithMessage("PO date is required.");
 
+        RuleFor(x => x.Date)
+            .Must(date => date!.Value.Date <= DateTime.Today && date.Value.Date >= DateTime.Today.AddYears(-2))
+            .WithMessage("PO date must be within the last two years and not later than today.")
+            .When(x => x.Date is not null);
+
         RuleFor(x => x.Number)
             .NotEmpty()
             .WithMessage("PO number is required.");

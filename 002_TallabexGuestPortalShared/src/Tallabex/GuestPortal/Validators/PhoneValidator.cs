@@ -15,14 +15,24 @@ public static class PhoneValidator
 
     public const string InvalidMessage = "Please enter a valid mobile number.";
 
-    public static bool IsValid(string? number)
+    public static bool IsValid(string? number) => IsValid(number, null);
+
+    /// <summary>
+    /// Whether <paramref name="number"/> fits the mask of <paramref name="phoneCode"/>: digits and
+    /// spaces only, all of the mask's digits for a code with a fixed-length mask (+44, +1), else at
+    /// least <see cref="MinDigits"/> and at most the mask's digits.
+    /// </summary>
+    public static bool IsValid(string? number, string? phoneCode)
     {
         if (string.IsNullOrWhiteSpace(number) || number.Length > MaxLength)
         {
             return false;
         }
 
-        return number.All(c => char.IsDigit(c) || c == ' ') && number.Count(char.IsDigit) >= MinDigits;
+        var digits = number.Count(char.IsDigit);
+        var maskDigits = GenerateMask(phoneCode).Count(c => c == '0');
+        var minDigits = phoneCode?.Trim() is "+44" or "+1" ? maskDigits : MinDigits;
+        return number.All(c => char.IsDigit(c) || c == ' ') && digits >= minDigits && digits <= maskDigits;
     }
 
     /// <summary>

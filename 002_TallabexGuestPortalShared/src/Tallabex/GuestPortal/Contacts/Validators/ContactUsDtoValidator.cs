@@ -48,6 +48,10 @@ public class ContactUsDtoValidator : AbstractValidator<ContactUsDto>
             .NotEmpty()
             .WithMessage("Country is required.");
 
+        RuleFor(x => x.TypeOfEnquiry)
+            .NotEmpty()
+            .WithMessage("Type of enquiry is required.");
+
         RuleFor(x => x.AdditionalInformation)
             .MaximumLength(MaxAdditionalInformationLength)
             .WithMessage($"Please use at most {MaxAdditionalInformationLength} characters.");

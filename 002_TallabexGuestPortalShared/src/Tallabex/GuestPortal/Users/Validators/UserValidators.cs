@@ -98,14 +98,65 @@ public class ProfileUpdateDtoValidator : AbstractValidator<ProfileUpdateDto>
             .When(x => !string.IsNullOrWhiteSpace(x.MobileNumber));
 
         RuleFor(x => x.MobileNumber)
-            .Must(PhoneValidator.IsValid)
+            .Must((profile, number) => PhoneValidator.IsValid(number, profile.PhoneCode))
             .WithMessage(PhoneValidator.InvalidMessage)
             .When(x => !string.IsNullOrWhiteSpace(x.MobileNumber));
 
+        RuleFor(x => x.Titles)
+            .MaximumLength(MaxTitleLength)
+            .WithMessage($"Please use at most {MaxTitleLength} characters for the title.");
+
+        RuleFor(x => x.JobTitle)
+            .MaximumLength(MaxTextLength)
+            .WithMessage(TextTooLong);
+
+        RuleFor(x => x.CompanyName)
+            .MaximumLength(MaxTextLength)
+            .WithMessage(TextTooLong);
+
+        RuleFor(x => x.LandlineNumber)
+            .MaximumLength(MaxPhoneLength)
+            .WithMessage($"Please use at most {MaxPhoneLength} characters.");
+
+        RuleFor(x => x.CompanyAddress)
+            .MaximumLength(MaxTextLength)
+            .WithMessage(TextTooLong);
+
+        RuleFor(x => x.BillingAddress)
+            .MaximumLength(MaxTextLength)
+            .WithMessage(TextTooLong);
+
+        RuleFor(x => x.AddressLine3)
+            .MaximumLength(MaxTextLength)
+            .WithMessage(TextTooLong);
+
+        RuleFor(x => x.CityName)
+            .MaximumLength(MaxTextLength)
+            .WithMessage(TextTooLong);
+
+        RuleFor(x => x.PostalCode)
+            .MaximumLength(MaxPostalCodeLength)
+            .WithMessage($"Please use at most {MaxPostalCodeLength} characters.");
+
+        // The form marks the day, month and year as required (DD*, MM*, YYYY*).
         RuleFor(x => x.BirthDay)
-            .Must(b => b.Day == 0 && b.Month == 0 && b.Year == 0 || IsDate(b))
+            .Must(IsDate)
             .WithMessage("Please enter a valid date of birth.");
+
+        RuleFor(x => x.Country)
+            .NotEmpty()
+            .WithMessage("Please select a country.");
     }
+
+    public const int MaxTitleLength = 50;
+
+    public const int MaxTextLength = 256;
+
+    public const int MaxPhoneLength = 32;
+
+    public const int MaxPostalCodeLength = 16;
+
+    private const string TextTooLong = "Please use at most 256 characters.";
 
     private static bool IsDate(BirthDayDto birthDay) =>
         birthDay.Year is >= 1 and <= 9999

@@ -1,0 +1,166 @@
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using AngleSharp.Dom;
+using Bunit.Rendering;
+using Microsoft.AspNetCore.Components;
+using Tallabex.AspNetCore.WebAssembly.Theming.Components;
+using Tallabex.GuestPortal.Messages.Dtos;
+using Tallabex.GuestPortal.Server.Endpoints;
+using Tallabex.GuestPortal.Shared.Dialogs;
+using Tallabex.GuestPortal.Shared.Hubs;
+using Tallabex.GuestPortal.Shared.Models;
+using Tallabex.GuestPortal.Shared.Pages.Profile.Messages;
+using Tallabex.GuestPortal.Shared.Stores;
+using Tallabex.Ordering.Events;
+
+namespace Tallabex.GuestPortal.Tests;
+
+/// <summary>Jobs 23 and 24: the guest's messages with the header's unread count, and the event filter dialog with the app store.</summary>
+public class MessageTests(ServerFixture server) : PortalContext(server)
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    private List<StoredMessage> Messages => Server.Store.Seed.Messages;
+
+    /// <summary>The header's envelope, the messages page and the dialogs, with the hub connected as the layout connects it.</summary>
+    private async Task<IRenderedComponent<ContainerFragment>> RenderInboxAsync()
+    {
+        SignIn("guest@example.com");
+        await StartAsync();
+        Services.GetRequiredService<NavigationManager>().NavigateTo("/profile/messages");
+        Assert.True(await Services.GetRequiredService<MainHub>().ConnectWithRetryAsync(default));
+        var page = Render(b =>
+        {
+            b.OpenComponent<MessageIcon>(0);
+            b.CloseComponent();
+            b.OpenComponent<MessagesPage>(1);
+            b.CloseComponent();
+            b.OpenComponent<DialogProvider>(2);
+            b.CloseComponent();
+        });
+        page.WaitForAssertion(() => Assert.Contains("Welcome to Executive Box 12", page.Markup), Wait);
+        return page;
+    }
+
+    private static IElement Thread(IRenderedComponent<ContainerFragment> page, string subject)
+        => page.FindAll(".accordion").Single(t => t.QuerySelector(".accordion-header")!.TextContent.Contains(subject));
+
+    private static string? UnreadBadge(IRenderedComponent<ContainerFragment> page)
+        => page.FindAll("[aria-label='Unread messages']").SingleOrDefault()?.TextContent;
+
+    [Fact]
+    public async Task Reading_a_thread_lowers_the_unread_count_in_the_header()
+    {
+        var page = await RenderInboxAsync();
+        var unread = Messages.Count(m => m.IsNew);
+        page.WaitForAssertion(() => Assert.Equal(unread.ToString(), UnreadBadge(page)), Wait);
+
+        Thread(page, "Welcome to Executive Box 12").QuerySelector(".expander-header")!.Click();
+
+        page.WaitForAssertion(() => Assert.False(Messages.Single(m => m.Id == 1).IsNew), Wait);
+        Assert.False(Messages.Single(m => m.Id == 6).IsNew);
+        page.WaitForAssertion(() => Assert.Equal((unread - 2).ToString(), UnreadBadge(page)), Wait);
+        Assert.Contains("Pre-orders for food and drink are open", page.Markup);
+    }
+
+    [Fact]
+    public async Task The_guest_replies_to_edits_and_deletes_a_thread_and_another_clients_change_reloads_the_page()
+    {
+        var page = await RenderInboxAsync();
+        Thread(page, "Birthday cake").QuerySelector(".accordion-header")!.Click();
+
+        var reply = Thread(page, "Birthday cake").QuerySelector("form")!;
+        reply.QuerySelector("input[aria-label='Subject']")!.Change("Candles");
+        reply.QuerySelector("textarea")!.Input("Thirty candles, please.");
+        reply.Submit();
+        page.WaitForAssertion(() => Assert.Contains(Messages, m => m is { ParentMessageId: 4, Subject: "Candles", Body: "Thirty candles, please." }), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Thirty candles, please.", page.Markup), Wait);
+
+        Thread(page, "Birthday cake").QuerySelector(".btn-icon-surface-secondary")!.Click();
+        Thread(page, "Birthday cake").QuerySelector("textarea")!.Input("Could a birthday cake with sparklers be served at half time?");
+        Thread(page, "Birthday cake").QuerySelector("button.btn-icon")!.Click();
+        page.WaitForAssertion(() => Assert.Equal("Could a birthday cake with sparklers be served at half time?", Messages.Single(m => m.Id == 4).Body), Wait);
+
+        Thread(page, "Birthday cake").QuerySelector(".btn-icon-error")!.Click();
+        page.WaitForAssertion(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "Yes").Click(), Wait);
+        page.WaitForAssertion(() => Assert.DoesNotContain(Messages, m => m.Id == 4 || m.ParentMessageId == 4), Wait);
+        page.WaitForAssertion(() => Assert.DoesNotContain("Birthday cake", page.Markup), Wait);
+
+        // Another of the guest's clients sends a message: the hub's InboxChanged reloads the page.
+        using var other = new HttpClient { BaseAddress = new Uri(Server.BaseAddress) };
+        other.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Server.Store.IssueToken(Server.Store.Seed.Guests.Single(g => g.Id == 1)));
+        (await other.PostAsJsonAsync("api/message/send-message", new UpdateMessageDto { Subject = "Sent from my phone", Body = "See you on Saturday." })).EnsureSuccessStatusCode();
+        page.WaitForAssertion(() => Assert.Contains("Sent from my phone", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task Deleting_is_refused_once_the_venue_replied()
+    {
+        var page = await RenderInboxAsync();
+        Thread(page, "Parking for Northbridge").QuerySelector(".accordion-header")!.Click();
+
+        // The page only offers it for the guest's reply the venue answered afterwards; the server refuses it.
+        Assert.True(Thread(page, "Parking for Northbridge").QuerySelector(".btn-icon-error")!.HasAttribute("disabled"));
+        Thread(page, "Parking for Northbridge").QuerySelectorAll(".btn-icon-error")[1].Click();
+        page.WaitForAssertion(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "Yes").Click(), Wait);
+
+        page.WaitForAssertion(() => Assert.Contains("The message cannot be deleted once the venue has replied.", page.Markup), Wait);
+        Assert.Contains(Messages, m => m.Id == 5);
+    }
+
+    [Fact]
+    public async Task A_new_message_is_sent_through_the_send_message_dialog()
+    {
+        var page = await RenderInboxAsync();
+        page.FindAll("button").Single(b => b.TextContent.Trim() == "New Message").Click();
+        page.WaitForAssertion(() => Assert.Contains("Enter message", page.Markup), Wait);
+        var dialog = page.Find("[role=dialog] form");
+        dialog.Submit();
+        page.WaitForAssertion(() => Assert.Contains("Subject is required.", page.Markup), Wait);
+
+        page.FindAll("[role=dialog] select")[0].Change("101");
+        page.WaitForAssertion(() => Assert.Contains("Riverside Lounge", page.Find("[role=dialog]").InnerHtml), Wait);
+        page.FindAll("[role=dialog] select")[1].Change("202");
+        page.Find("[role=dialog] input[aria-label='Subject']").Change("Dress code");
+        page.Find("[role=dialog] textarea").Change("Is there a dress code in the lounge?");
+        page.Find("[role=dialog] form").Submit();
+
+        page.WaitForAssertion(() => Assert.Contains(Messages, m => m is { ParentMessageId: null, Subject: "Dress code", EventId: 101, StashId: 202, SenderId: 1 }), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Your message was sent successfully.", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Tallabex FC v Riverside United - Riverside Lounge", page.Markup), Wait);
+    }
+
+    [Fact]
+    public async Task The_filter_dialog_returns_the_chosen_filter_and_the_app_store_holds_it()
+    {
+        await StartAsync();
+        var store = Services.GetRequiredService<IAppStore>();
+        var dialogs = Render<DialogProvider>();
+        var reference = Services.GetRequiredService<IDialogService>().Show<EventFilterDialog>("Filter");
+        dialogs.WaitForAssertion(() => Assert.Contains("Women&#x27;s League", dialogs.Markup), Wait);
+
+        IElement Button(string text) => dialogs.FindAll("button").Single(b => b.TextContent.Trim() == text);
+        Button("Matches").Click();
+        Button("Women's games").Click();
+        Button("Women's League").Click();
+        Button("Custom date").Click();
+        Button("Apply").Click();
+
+        var filter = Assert.IsType<FilterDataModel>((await reference.Result).Data);
+        store.SetFilter(filter);
+        Assert.Equal((1, EventCompetitionGenderEnum.Women, 2), (store.SaleGroup.Value.Id, store.Gender.Value, store.Competition.Value.Id));
+        Assert.True(store.DateTo.Value > store.DateFrom.Value);
+        // The dates make one filter.
+        Assert.Equal(4, store.FilterCount());
+
+        // Opened again, it starts from the store's filter; a type of event without sport drops the team and the competition.
+        reference = Services.GetRequiredService<IDialogService>().Show<EventFilterDialog>("Filter");
+        dialogs.WaitForAssertion(() => Assert.Contains("btn-primary", Button("Women's League").ClassName), Wait);
+        Button("Concerts").Click();
+        Button("Apply").Click();
+        store.SetFilter(Assert.IsType<FilterDataModel>((await reference.Result).Data));
+
+        Assert.Equal((2, null, null), (store.SaleGroup.Value.Id, store.Gender.Value, store.Competition.Value));
+        Assert.Equal(2, store.FilterCount());
+    }
+}
