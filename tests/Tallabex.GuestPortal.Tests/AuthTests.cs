@@ -1,4 +1,3 @@
-using Bunit.TestDoubles;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Tallabex.GuestPortal.Shared.Layout;
@@ -13,8 +12,10 @@ public class AuthTests : PortalContext
     public AuthTests(ServerFixture server) : base(server)
     {
         SetRendererInfo(new RendererInfo("WebAssembly", true));
-        JSInterop.AddInvocationHandler(new LocalStorage(JSInterop));
+        JSInterop.AddInvocationHandler(Storage = new LocalStorage(JSInterop));
     }
+
+    private LocalStorage Storage { get; }
 
     private NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
 
@@ -22,13 +23,33 @@ public class AuthTests : PortalContext
     private IRenderedComponent<AnonymousLayout> RenderPage<TPage>() where TPage : IComponent
         => Render<AnonymousLayout>(p => p.Add(l => l.Body, b => { b.OpenComponent<TPage>(0); b.CloseComponent(); }));
 
-    private IRenderedComponent<AnonymousLayout> SignInThroughThePage(string email, string password)
+    /// <summary>Finds the element and acts on it on the renderer's dispatcher, so no re-render of the layout comes in between.</summary>
+    private static Task On(IRenderedComponent<AnonymousLayout> cut, string selector, Action<AngleSharp.Dom.IElement> act)
+        => cut.InvokeAsync(() => act(cut.Find(selector)));
+
+    /// <summary>Waits for what does not render (the address, the server's store).</summary>
+    private static async Task EventuallyAsync(Action assertion)
+    {
+        for (var until = DateTime.UtcNow.AddSeconds(10); ; await Task.Delay(50))
+        {
+            try
+            {
+                assertion();
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < until)
+            {
+            }
+        }
+    }
+
+    private async Task<IRenderedComponent<AnonymousLayout>> SignInThroughThePageAsync(string email, string password)
     {
         var page = RenderPage<SignInPage>();
         page.WaitForElement("#username", TimeSpan.FromSeconds(10));
-        page.Find("#username").Change(email);
-        page.Find("#password").Change(password);
-        page.Find("form").Submit();
+        await On(page, "#username", e => e.Change(email));
+        await On(page, "#password", e => e.Change(password));
+        await On(page, "form", e => e.Submit());
         return page;
     }
 
@@ -38,13 +59,13 @@ public class AuthTests : PortalContext
         await StartAsync();
         Navigation.NavigateTo("/auth/login?returnUrl=%2Fprofile%2Finvoices");
 
-        var page = SignInThroughThePage("guest@example.com", "Wrong1234");
+        var page = await SignInThroughThePageAsync("guest@example.com", "Wrong1234");
         page.WaitForAssertion(() => Assert.Contains("Invalid Login!", page.Markup), TimeSpan.FromSeconds(10));
 
-        page.Find("#password").Change("Password1!");
-        page.Find("form").Submit();
+        await On(page, "#password", e => e.Change("Password1!"));
+        await On(page, "form", e => e.Submit());
 
-        page.WaitForAssertion(() => Assert.EndsWith("/profile/invoices", Navigation.Uri), TimeSpan.FromSeconds(10));
+        await EventuallyAsync(() => Assert.EndsWith("/profile/invoices", Navigation.Uri));
         var state = await Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync();
         Assert.Equal("guest@example.com", state.User.Identity!.Name);
         Assert.True(state.User.IsInRole("Guest"));
@@ -59,12 +80,13 @@ public class AuthTests : PortalContext
         var layout = Render<AnonymousLayout>(p => p.Add(l => l.Body, b => b.AddContent(0, "page body")));
         layout.WaitForAssertion(() => Assert.Contains("Hello Alex Morgan", layout.Markup), TimeSpan.FromSeconds(10));
 
-        layout.Find(".dropdown-trigger").Click();
-        layout.FindAll("button").First(b => b.TextContent.Trim() == "Logout").Click();
+        await On(layout, ".dropdown-trigger", e => e.Click());
+        await layout.InvokeAsync(() => layout.FindAll("[role=menu] button").Single(b => b.TextContent.Trim() == "Logout").Click());
 
         layout.WaitForAssertion(() => Assert.DoesNotContain("Hello Alex Morgan", layout.Markup), TimeSpan.FromSeconds(10));
         var state = await Services.GetRequiredService<AuthenticationStateProvider>().GetAuthenticationStateAsync();
         Assert.False(state.User.Identity!.IsAuthenticated);
+        Assert.Null(Storage.Token);
         Assert.Null(Server.Store.GuestOfToken(token));
     }
 
@@ -74,26 +96,25 @@ public class AuthTests : PortalContext
         await StartAsync();
         var guest = Server.Store.Seed.Guests.Single(g => g.Email == "new@example.com");
 
-        SignInThroughThePage("new@example.com", "Password1!")
-            .WaitForAssertion(() => Assert.EndsWith("/accept-terms", Navigation.Uri), TimeSpan.FromSeconds(10));
+        await SignInThroughThePageAsync("new@example.com", "Password1!");
+        await EventuallyAsync(() => Assert.EndsWith("/accept-terms", Navigation.Uri));
         var terms = RenderPage<TermsAndConditionsAcceptPage>();
-        terms.WaitForElement("#AcceptTerms", TimeSpan.FromSeconds(10));
-        Assert.Contains("the venue's hospitality terms", terms.Markup);
-        terms.Find("#AcceptTerms").Change(true);
-        terms.Find("form").Submit();
+        terms.WaitForAssertion(() => Assert.Contains("the venue's hospitality terms", terms.Markup), TimeSpan.FromSeconds(10));
+        await On(terms, "#AcceptTerms", e => e.Change(true));
+        await On(terms, "form", e => e.Submit());
 
-        terms.WaitForAssertion(() => Assert.EndsWith("/set-password", Navigation.Uri), TimeSpan.FromSeconds(10));
+        await EventuallyAsync(() => Assert.EndsWith("/set-password", Navigation.Uri));
         Assert.True(guest.HasAgreedToTermsAndConditions);
         var setPassword = RenderPage<TermsSetPasswordPage>();
         setPassword.WaitForElement("form", TimeSpan.FromSeconds(10));
-        setPassword.Find("input[placeholder='New Password']").Change("Newpass123");
-        setPassword.Find("input[placeholder='Confirm Password']").Change("Newpass12");
-        setPassword.Find("form").Submit();
-        Assert.Contains("The passwords do not match.", setPassword.Markup);
-        setPassword.Find("input[placeholder='Confirm Password']").Change("Newpass123");
-        setPassword.Find("form").Submit();
+        await On(setPassword, "input[placeholder='New Password']", e => e.Change("Newpass123"));
+        await On(setPassword, "input[placeholder='Confirm Password']", e => e.Change("Newpass12"));
+        await On(setPassword, "form", e => e.Submit());
+        setPassword.WaitForAssertion(() => Assert.Contains("The passwords do not match.", setPassword.Markup));
+        await On(setPassword, "input[placeholder='Confirm Password']", e => e.Change("Newpass123"));
+        await On(setPassword, "form", e => e.Submit());
 
-        setPassword.WaitForAssertion(() => Assert.True(guest.HasCompletedFirstLogin), TimeSpan.FromSeconds(10));
+        await EventuallyAsync(() => Assert.True(guest.HasCompletedFirstLogin));
         Assert.Equal("Newpass123", guest.Password);
     }
 
@@ -104,18 +125,19 @@ public class AuthTests : PortalContext
         var guest = Server.Store.Seed.Guests.Single(g => g.Email == "guest@example.com");
         var forgot = RenderPage<ForgotPasswordView>();
         forgot.WaitForElement("#Email", TimeSpan.FromSeconds(10));
-        forgot.Find("#Email").Change("guest@example.com");
-        forgot.Find("form").Submit();
+        await On(forgot, "#Email", e => e.Change("guest@example.com"));
+        await On(forgot, "form", e => e.Submit());
         forgot.WaitForAssertion(() => Assert.Contains("Password reset link was sent successfully", forgot.Markup), TimeSpan.FromSeconds(10));
         var token = guest.PasswordResetToken!;
 
         Navigation.NavigateTo($"/reset-password?UserId={guest.Id}&ResetToken={token}");
         var reset = RenderPage<ResetPasswordPage>();
-        reset.WaitForElement("#Password", TimeSpan.FromSeconds(10)).Change("Another123");
-        reset.Find("#ConfirmPassword").Change("Another123");
-        reset.Find("form").Submit();
+        reset.WaitForElement("#Password", TimeSpan.FromSeconds(10));
+        await On(reset, "#Password", e => e.Change("Another123"));
+        await On(reset, "#ConfirmPassword", e => e.Change("Another123"));
+        await On(reset, "form", e => e.Submit());
 
-        reset.WaitForAssertion(() => Assert.Equal("Another123", guest.Password), TimeSpan.FromSeconds(10));
+        await EventuallyAsync(() => Assert.Equal("Another123", guest.Password));
         Assert.Null(guest.PasswordResetToken);
         guest.Password = "Password1!";
     }
@@ -133,10 +155,10 @@ public class AuthTests : PortalContext
         Navigation.NavigateTo("/reset/login?ResetToken=not-a-token");
         var resetLogin = RenderPage<ResetLoginPage>();
         resetLogin.WaitForElement("#Password", TimeSpan.FromSeconds(10));
-        resetLogin.Find("#Password").Change("Another123");
-        resetLogin.Find("#ConfirmPassword").Change("Another123");
-        resetLogin.Find("form").Submit();
-        resetLogin.WaitForAssertion(() => Assert.Contains("alert-danger", resetLogin.Markup), TimeSpan.FromSeconds(10));
+        await On(resetLogin, "#Password", e => e.Change("Another123"));
+        await On(resetLogin, "#ConfirmPassword", e => e.Change("Another123"));
+        await On(resetLogin, "form", e => e.Submit());
+        resetLogin.WaitForAssertion(() => Assert.Contains("Your token is missing or expired!", resetLogin.Markup), TimeSpan.FromSeconds(10));
         Assert.Equal("Password1!", guest.Password);
     }
 
@@ -148,9 +170,12 @@ public class AuthTests : PortalContext
         public LocalStorage(BunitJSInterop js) : base(i => i.Identifier is "localStorage.setItem" or "localStorage.removeItem", false)
             => _getItem = js.Setup<string?>("localStorage.getItem", "access_token").SetResult(null);
 
+        public string? Token { get; private set; }
+
         protected override Task<Microsoft.JSInterop.Infrastructure.IJSVoidResult> HandleAsync(JSRuntimeInvocation invocation)
         {
-            _getItem.SetResult(invocation.Identifier == "localStorage.setItem" ? (string?)invocation.Arguments[1] : null);
+            Token = invocation.Identifier == "localStorage.setItem" ? (string?)invocation.Arguments[1] : null;
+            _getItem.SetResult(Token);
             var handled = base.HandleAsync(invocation);
             SetVoidResult();
             return handled;

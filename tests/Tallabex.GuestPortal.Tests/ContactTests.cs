@@ -12,24 +12,24 @@ public class ContactTests(ServerFixture server) : PortalContext(server)
         var page = Render<ContactsPage>();
         page.WaitForAssertion(() => Assert.Contains("Jordan Ellis", page.Markup), TimeSpan.FromSeconds(10));
 
-        page.Find("form").Submit();
+        await page.InvokeAsync(() => page.Find("form").Submit());
         page.WaitForAssertion(() => Assert.Contains("First name is required.", page.Markup));
         Assert.Contains("Date of birth is required.", page.Markup);
         JSInterop.VerifyInvoke("gotoErrorInput");
 
-        page.Find("#FirstName").Change("Robin");
-        page.Find("#Surname").Change("Hughes");
-        page.Find("#Email").Change("robin@example.com");
-        page.Find("#DateOfBirth").Change(DateTime.Today.AddYears(-30).ToString("yyyy-MM-dd"));
-        page.Find("#Country").Click();
-        page.FindAll("li[role=option]").Single(li => li.TextContent == "Ireland").Click();
-        page.Find("#AdditionalInformation").Input("A box for ten on the opening day.");
-        page.Find("form").Submit();
+        await page.InvokeAsync(() => page.Find("#FirstName").Change("Robin"));
+        await page.InvokeAsync(() => page.Find("#Surname").Change("Hughes"));
+        await page.InvokeAsync(() => page.Find("#Email").Change("robin@example.com"));
+        await page.InvokeAsync(() => page.Find("#DateOfBirth").Change(DateTime.Today.AddYears(-30).ToString("yyyy-MM-dd")));
+        await page.InvokeAsync(() => page.Find("#Country").Click());
+        await page.InvokeAsync(() => page.FindAll("li[role=option]").Single(li => li.TextContent == "Ireland").Click());
+        await page.InvokeAsync(() => page.Find("#AdditionalInformation").Input("A box for ten on the opening day."));
+        await page.InvokeAsync(() => page.Find("form").Submit());
         page.WaitForAssertion(() => Assert.Contains("You need to agree to the terms and conditions to proceed.", page.Markup));
         Assert.Empty(Server.Store.Seed.Contact.Enquiries);
 
-        page.Find("#AcceptTerms").Change(true);
-        page.Find("form").Submit();
+        await page.InvokeAsync(() => page.Find("#AcceptTerms").Change(true));
+        await page.InvokeAsync(() => page.Find("form").Submit());
 
         page.WaitForAssertion(() =>
         {

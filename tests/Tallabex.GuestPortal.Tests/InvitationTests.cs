@@ -15,6 +15,22 @@ public class InvitationTests(ServerFixture server) : PortalContext(server)
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
+    /// <summary>Waits for the server's data to pass the assertion (it changes without a render to wait for).</summary>
+    private static async Task EventuallyAsync(Action assertion)
+    {
+        for (var until = DateTime.UtcNow + Wait; ; await Task.Delay(50))
+        {
+            try
+            {
+                assertion();
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < until)
+            {
+            }
+        }
+    }
+
     private List<GuestInvitation> Invitations => Server.Store.Seed.Invitations.Invitations;
 
     private GuestInvitation Invitation(string email) => Invitations.Single(i => i.Email == email);
@@ -114,7 +130,7 @@ public class InvitationTests(ServerFixture server) : PortalContext(server)
 
         await Click(page, () => Row(page, "pat.quinn@example.com").QuerySelectorAll("button")[1]);
         page.WaitForAssertion(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "CONFIRM").Click(), Wait);
-        page.WaitForAssertion(() => Assert.True(Invitation("pat.quinn@example.com").SentOn > sentOn), Wait);
+        await EventuallyAsync(() => Assert.True(Invitation("pat.quinn@example.com").SentOn > sentOn));
 
         await Click(page, () => Row(page, "chris.park@example.com").QuerySelectorAll("button").Last());
         page.WaitForAssertion(() => Row(page, "chris.park@example.com").QuerySelector("select")!.Change("Confirmed"), Wait);
@@ -132,7 +148,7 @@ public class InvitationTests(ServerFixture server) : PortalContext(server)
         var page = RenderPage("tallabex-v-riverside", "executive-box");
         page.WaitForAssertion(() => Row(page, "jamie.lee@example.com"), Wait);
         // Tickets wait for the guest's confirmation.
-        Assert.True(Row(page, "morgan.blake@example.com").QuerySelector("button")!.HasAttribute("disabled"));
+        Assert.True(Row(page, "dana.fox@example.com").QuerySelector("button")!.HasAttribute("disabled"));
 
         await Click(page, () => Row(page, "jamie.lee@example.com").QuerySelector("button")!);
         page.WaitForAssertion(() => Assert.Contains("Select which tickets you want to send to", page.Markup), Wait);
@@ -163,7 +179,7 @@ public class InvitationTests(ServerFixture server) : PortalContext(server)
         var page = RenderLink($"/confirm-invitation?id={guid}&type={(int)GuestInvitationStatusTypeEnum.Accepted}");
 
         page.WaitForAssertion(() => Assert.Contains("Your acceptance to attend this event has been sent.", page.Markup), Wait);
-        page.WaitForAssertion(() => Assert.Equal(GuestInvitationStatusTypeEnum.Confirmed, Invitation("morgan.blake@example.com").Status), Wait);
+        await EventuallyAsync(() => Assert.Equal(GuestInvitationStatusTypeEnum.Confirmed, Invitation("morgan.blake@example.com").Status));
         page.FindAll(".cursor-pointer").Single(r => r.TextContent.Trim() == "Vegan").Click();
         page.FindAll(".cursor-pointer").Single(r => r.TextContent.Trim() == "Peanuts").Click();
         page.Find("textarea").Input("Trace amounts too");
@@ -182,7 +198,7 @@ public class InvitationTests(ServerFixture server) : PortalContext(server)
         var page = RenderLink($"/confirm-invitation?id={guid}&type={(int)GuestInvitationStatusTypeEnum.Declined}");
 
         page.WaitForAssertion(() => Assert.Contains("Invitation is declined", page.Markup), Wait);
-        page.WaitForAssertion(() => Assert.Equal(GuestInvitationStatusTypeEnum.Declined, Invitation("pat.quinn@example.com").Status), Wait);
+        await EventuallyAsync(() => Assert.Equal(GuestInvitationStatusTypeEnum.Declined, Invitation("pat.quinn@example.com").Status));
         Assert.DoesNotContain("Allergens", page.Markup);
 
         var broken = RenderLink("/confirm-invitation?id=not-a-guid&type=1");

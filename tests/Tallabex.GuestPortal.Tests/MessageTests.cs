@@ -20,6 +20,22 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
+    /// <summary>Waits for the server's data to pass the assertion (it changes without a render to wait for).</summary>
+    private static async Task EventuallyAsync(Action assertion)
+    {
+        for (var until = DateTime.UtcNow + Wait; ; await Task.Delay(50))
+        {
+            try
+            {
+                assertion();
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < until)
+            {
+            }
+        }
+    }
+
     private List<StoredMessage> Messages => Server.Store.Seed.Messages;
 
     /// <summary>The header's envelope, the messages page and the dialogs, with the hub connected as the layout connects it.</summary>
@@ -45,6 +61,16 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
     private static IElement Thread(IRenderedComponent<ContainerFragment> page, string subject)
         => page.FindAll(".accordion").Single(t => t.QuerySelector(".accordion-header")!.TextContent.Contains(subject));
 
+    /// <summary>
+    /// Opens a thread once it is closed: every change makes the server send InboxChanged, and the
+    /// page closes its threads when it reloads them.
+    /// </summary>
+    private static Task OpenAsync(IRenderedComponent<ContainerFragment> page, string subject)
+    {
+        page.WaitForAssertion(() => Assert.Equal("false", Thread(page, subject).QuerySelector(".accordion-header")!.GetAttribute("aria-expanded")), Wait);
+        return page.InvokeAsync(() => Thread(page, subject).QuerySelector(".accordion-header")!.Click());
+    }
+
     private static string? UnreadBadge(IRenderedComponent<ContainerFragment> page)
         => page.FindAll("[aria-label='Unread messages']").SingleOrDefault()?.TextContent;
 
@@ -57,34 +83,38 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
 
         Thread(page, "Welcome to Executive Box 12").QuerySelector(".expander-header")!.Click();
 
-        page.WaitForAssertion(() => Assert.False(Messages.Single(m => m.Id == 1).IsNew), Wait);
+        await EventuallyAsync(() => Assert.False(Messages.Single(m => m.Id == 1).IsNew));
         Assert.False(Messages.Single(m => m.Id == 6).IsNew);
         page.WaitForAssertion(() => Assert.Equal((unread - 2).ToString(), UnreadBadge(page)), Wait);
-        Assert.Contains("Pre-orders for food and drink are open", page.Markup);
+        // The thread's own count of new messages is gone.
+        page.WaitForAssertion(() => Assert.Null(Thread(page, "Welcome to Executive Box 12").QuerySelector(".bg-error")), Wait);
     }
 
     [Fact]
     public async Task The_guest_replies_to_edits_and_deletes_a_thread_and_another_clients_change_reloads_the_page()
     {
         var page = await RenderInboxAsync();
-        Thread(page, "Birthday cake").QuerySelector(".accordion-header")!.Click();
+        const string cake = "Birthday cake";
+        await OpenAsync(page, cake);
 
-        var reply = Thread(page, "Birthday cake").QuerySelector("form")!;
-        reply.QuerySelector("input[aria-label='Subject']")!.Change("Candles");
-        reply.QuerySelector("textarea")!.Input("Thirty candles, please.");
-        reply.Submit();
-        page.WaitForAssertion(() => Assert.Contains(Messages, m => m is { ParentMessageId: 4, Subject: "Candles", Body: "Thirty candles, please." }), Wait);
-        page.WaitForAssertion(() => Assert.Contains("Thirty candles, please.", page.Markup), Wait);
+        IElement Reply() => Thread(page, cake).QuerySelector("form")!;
+        Reply().QuerySelector("input[aria-label='Subject']")!.Change("Candles");
+        Reply().QuerySelector("textarea")!.Input("Thirty candles, please.");
+        Reply().Submit();
+        await EventuallyAsync(() => Assert.Contains(Messages, m => m is { ParentMessageId: 4, Subject: "Candles", Body: "Thirty candles, please." }));
 
-        Thread(page, "Birthday cake").QuerySelector(".btn-icon-surface-secondary")!.Click();
-        Thread(page, "Birthday cake").QuerySelector("textarea")!.Input("Could a birthday cake with sparklers be served at half time?");
-        Thread(page, "Birthday cake").QuerySelector("button.btn-icon")!.Click();
-        page.WaitForAssertion(() => Assert.Equal("Could a birthday cake with sparklers be served at half time?", Messages.Single(m => m.Id == 4).Body), Wait);
+        await OpenAsync(page, cake);
+        Assert.Contains("Thirty candles, please.", Thread(page, cake).TextContent);
+        await page.InvokeAsync(() => Thread(page, cake).QuerySelector(".btn-icon-surface-secondary")!.Click());
+        Thread(page, cake).QuerySelector("textarea")!.Input("Could a birthday cake with sparklers be served at half time?");
+        await page.InvokeAsync(() => Thread(page, cake).QuerySelector("button.btn-icon")!.Click());
+        await EventuallyAsync(() => Assert.Equal("Could a birthday cake with sparklers be served at half time?", Messages.Single(m => m.Id == 4).Body));
 
-        Thread(page, "Birthday cake").QuerySelector(".btn-icon-error")!.Click();
+        await OpenAsync(page, cake);
+        await page.InvokeAsync(() => Thread(page, cake).QuerySelector(".btn-icon-error")!.Click());
         page.WaitForAssertion(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "Yes").Click(), Wait);
-        page.WaitForAssertion(() => Assert.DoesNotContain(Messages, m => m.Id == 4 || m.ParentMessageId == 4), Wait);
-        page.WaitForAssertion(() => Assert.DoesNotContain("Birthday cake", page.Markup), Wait);
+        await EventuallyAsync(() => Assert.DoesNotContain(Messages, m => m.Id == 4 || m.ParentMessageId == 4));
+        page.WaitForAssertion(() => Assert.DoesNotContain(cake, page.Markup), Wait);
 
         // Another of the guest's clients sends a message: the hub's InboxChanged reloads the page.
         using var other = new HttpClient { BaseAddress = new Uri(Server.BaseAddress) };
@@ -97,7 +127,7 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
     public async Task Deleting_is_refused_once_the_venue_replied()
     {
         var page = await RenderInboxAsync();
-        Thread(page, "Parking for Northbridge").QuerySelector(".accordion-header")!.Click();
+        await OpenAsync(page, "Parking for Northbridge");
 
         // The page only offers it for the guest's reply the venue answered afterwards; the server refuses it.
         Assert.True(Thread(page, "Parking for Northbridge").QuerySelector(".btn-icon-error")!.HasAttribute("disabled"));
@@ -125,7 +155,7 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
         page.Find("[role=dialog] textarea").Change("Is there a dress code in the lounge?");
         page.Find("[role=dialog] form").Submit();
 
-        page.WaitForAssertion(() => Assert.Contains(Messages, m => m is { ParentMessageId: null, Subject: "Dress code", EventId: 101, StashId: 202, SenderId: 1 }), Wait);
+        await EventuallyAsync(() => Assert.Contains(Messages, m => m is { ParentMessageId: null, Subject: "Dress code", EventId: 101, StashId: 202, SenderId: 1 }));
         page.WaitForAssertion(() => Assert.Contains("Your message was sent successfully.", page.Markup), Wait);
         page.WaitForAssertion(() => Assert.Contains("Tallabex FC v Riverside United - Riverside Lounge", page.Markup), Wait);
     }
@@ -137,7 +167,7 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
         var store = Services.GetRequiredService<IAppStore>();
         var dialogs = Render<DialogProvider>();
         var reference = Services.GetRequiredService<IDialogService>().Show<EventFilterDialog>("Filter");
-        dialogs.WaitForAssertion(() => Assert.Contains("Women&#x27;s League", dialogs.Markup), Wait);
+        dialogs.WaitForAssertion(() => Assert.Contains("Women's League", dialogs.Markup), Wait);
 
         IElement Button(string text) => dialogs.FindAll("button").Single(b => b.TextContent.Trim() == text);
         Button("Matches").Click();

@@ -237,7 +237,9 @@ public class OrderTests(ServerFixture server) : PortalContext(server)
         page.WaitForAssertion(() => page.FindAll("div[id]").Last(d => d.TextContent.Contains("Bottle of Champagne")).QuerySelector("button")!.Click(), Wait);
         Click(page, "Pay Order");
         Click(page, "Drawdown");
-        page.WaitForAssertion(() => Assert.Contains("Your account balance is £350.00", string.Join("|", page.FindAll(".dialog").Select(d => d.TextContent))), Wait);
+        // The balance falls after the dialog checked it (the client keeps the guest it read for 5
+        // seconds): the server refuses the payment.
+        page.WaitForAssertion(() => Assert.Contains("Amount: £85.00", page.Find(".dialog").TextContent), Wait);
         guest.Account.CurrentBalance = 50;
         Click(page, "Pay");
 

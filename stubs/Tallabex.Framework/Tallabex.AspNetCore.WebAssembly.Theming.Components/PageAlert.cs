@@ -21,6 +21,8 @@ public class PageAlert : BaseDomComponent
 
     private void Refresh() => _ = InvokeStateHasChanged();
 
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<AlertMessage, object> InstanceKeys = new();
+
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         var alerts = Manager.Alerts.Items.Where(a => a.Key == Key).ToList();
@@ -33,7 +35,8 @@ public class PageAlert : BaseDomComponent
         foreach (var alert in alerts)
         {
             builder.OpenElement(2, "div");
-            builder.SetKey(alert);
+            // Keyed by instance: the same message added twice is two alerts (records compare by value).
+            builder.SetKey(InstanceKeys.GetValue(alert, _ => new object()));
             builder.AddAttribute(3, "class", $"alert alert-{alert.Type.ToString().ToLowerInvariant()} flex gap-4 p-4 mb-2 rounded");
             builder.AddAttribute(4, "role", "alert");
             if (alert.Title is not null)

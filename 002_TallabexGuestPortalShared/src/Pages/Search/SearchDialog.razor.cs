@@ -61,8 +61,9 @@ public sealed partial class SearchDialog : BaseDomComponent
     void GoToSearch(string category)
     {
         IsOpen = false;
+        // The search form passes no category (all results); Flurl refuses a null path segment.
         Navigation.NavigateTo("search"
-            .AppendPathSegment(category)
+            .AppendPathSegment(category ?? string.Empty)
             .SetQueryParam("q", SearchTerm.Value));
     }
 

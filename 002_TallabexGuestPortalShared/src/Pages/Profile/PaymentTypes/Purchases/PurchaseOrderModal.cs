@@ -55,8 +55,9 @@ public partial class PurchaseOrderModal : BaseDialogView
             var requirePo = await SettingProvider.GetAsync<bool>("PORequirePDF");
 
             // A file that failed the extension or size check is still kept in File, so this test
-            // alone does not stop an invalid PDF from being sent.
-            if (requirePo && File == null)
+            // alone does not stop an invalid PDF from being sent. An edit sends no file (the upload
+            // is disabled then), so only a new order needs one.
+            if (requirePo && !IsEdit && File == null)
             {
                 FileError = "Please attach a purchase order file.";
                 return;
