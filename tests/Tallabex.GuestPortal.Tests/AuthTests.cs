@@ -9,7 +9,7 @@ namespace Tallabex.GuestPortal.Tests;
 /// <summary>Jobs 8-10: sign in and out, forgotten and reset passwords, terms and first password.</summary>
 public class AuthTests : PortalContext
 {
-    public AuthTests(ServerFixture server) : base(server)
+    public AuthTests() : base()
     {
         SetRendererInfo(new RendererInfo("WebAssembly", true));
         JSInterop.AddInvocationHandler(Storage = new LocalStorage(JSInterop));
@@ -27,21 +27,6 @@ public class AuthTests : PortalContext
     private static Task On(IRenderedComponent<AnonymousLayout> cut, string selector, Action<AngleSharp.Dom.IElement> act)
         => cut.InvokeAsync(() => act(cut.Find(selector)));
 
-    /// <summary>Waits for what does not render (the address, the server's store).</summary>
-    private static async Task EventuallyAsync(Action assertion)
-    {
-        for (var until = DateTime.UtcNow.AddSeconds(10); ; await Task.Delay(50))
-        {
-            try
-            {
-                assertion();
-                return;
-            }
-            catch (Exception) when (DateTime.UtcNow < until)
-            {
-            }
-        }
-    }
 
     private async Task<IRenderedComponent<AnonymousLayout>> SignInThroughThePageAsync(string email, string password)
     {

@@ -9,9 +9,8 @@ namespace Tallabex.GuestPortal.Tests;
 /// <summary>Job 5: the CMS pages and blocks, loaded through ContentLoader from the stand-in server's site.</summary>
 public class CmsTests : PortalContext
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    public CmsTests(ServerFixture server) : base(server)
+    public CmsTests() : base()
     {
         // The browser's renderer: interactive, never a prerender.
         SetRendererInfo(new RendererInfo("WebAssembly", true));
@@ -127,7 +126,7 @@ public class CmsTests : PortalContext
         {
             page.FindAll(".expansion-panel-header").First(h => h.TextContent.Contains(title)).Click();
         }
-        page.FindAll(".expansion-panel-header").First(h => h.TextContent.Contains("How do I collect my tickets?")).Click();
+        page.WaitForAssertion(() => page.FindAll(".expansion-panel-header").First(h => h.TextContent.Contains("How do I collect my tickets?")).Click(), Wait);
 
         page.WaitForAssertion(() =>
         {

@@ -3,7 +3,7 @@ using Tallabex.GuestPortal.Shared.Pages;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Job 6: the contact form, against the stand-in server.</summary>
-public class ContactTests(ServerFixture server) : PortalContext(server)
+public class ContactTests() : PortalContext()
 {
     [Fact]
     public async Task The_form_refuses_empty_fields_and_unticked_terms_and_sends_a_valid_enquiry_to_the_server()

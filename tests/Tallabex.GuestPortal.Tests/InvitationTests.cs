@@ -11,25 +11,9 @@ using Tallabex.Ordering.Guests;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Jobs 21 and 22: the guest invitations page, sending tickets, and the invited guest's answer by the public link.</summary>
-public class InvitationTests(ServerFixture server) : PortalContext(server)
+public class InvitationTests() : PortalContext()
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    /// <summary>Waits for the server's data to pass the assertion (it changes without a render to wait for).</summary>
-    private static async Task EventuallyAsync(Action assertion)
-    {
-        for (var until = DateTime.UtcNow + Wait; ; await Task.Delay(50))
-        {
-            try
-            {
-                assertion();
-                return;
-            }
-            catch (Exception) when (DateTime.UtcNow < until)
-            {
-            }
-        }
-    }
 
     private List<GuestInvitation> Invitations => Server.Store.Seed.Invitations.Invitations;
 

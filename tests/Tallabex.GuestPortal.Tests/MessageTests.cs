@@ -16,25 +16,9 @@ using Tallabex.Ordering.Events;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Jobs 23 and 24: the guest's messages with the header's unread count, and the event filter dialog with the app store.</summary>
-public class MessageTests(ServerFixture server) : PortalContext(server)
+public class MessageTests() : PortalContext()
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    /// <summary>Waits for the server's data to pass the assertion (it changes without a render to wait for).</summary>
-    private static async Task EventuallyAsync(Action assertion)
-    {
-        for (var until = DateTime.UtcNow + Wait; ; await Task.Delay(50))
-        {
-            try
-            {
-                assertion();
-                return;
-            }
-            catch (Exception) when (DateTime.UtcNow < until)
-            {
-            }
-        }
-    }
 
     private List<StoredMessage> Messages => Server.Store.Seed.Messages;
 
@@ -170,9 +154,14 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
         dialogs.WaitForAssertion(() => Assert.Contains("Women's League", dialogs.Markup), Wait);
 
         IElement Button(string text) => dialogs.FindAll("button").Single(b => b.TextContent.Trim() == text);
-        Button("Matches").Click();
-        Button("Women's games").Click();
-        Button("Women's League").Click();
+        void Choose(string text)
+        {
+            Button(text).Click();
+            dialogs.WaitForAssertion(() => Assert.Contains("btn-primary", Button(text).ClassName), Wait);
+        }
+        Choose("Matches");
+        Choose("Women's games");
+        Choose("Women's League");
         Button("Custom date").Click();
         Button("Apply").Click();
 
@@ -186,7 +175,7 @@ public class MessageTests(ServerFixture server) : PortalContext(server)
         // Opened again, it starts from the store's filter; a type of event without sport drops the team and the competition.
         reference = Services.GetRequiredService<IDialogService>().Show<EventFilterDialog>("Filter");
         dialogs.WaitForAssertion(() => Assert.Contains("btn-primary", Button("Women's League").ClassName), Wait);
-        Button("Concerts").Click();
+        Choose("Concerts");
         Button("Apply").Click();
         store.SetFilter(Assert.IsType<FilterDataModel>((await reference.Result).Data));
 

@@ -21,9 +21,8 @@ using Tallabex.Ordering.SuiteOrders.Dtos;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Jobs 16-20: the pre-order page, allergens and accessibility, repeating and copying an order, paying it, and the payment result pages.</summary>
-public class OrderTests(ServerFixture server) : PortalContext(server)
+public class OrderTests() : PortalContext()
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
     private const string Riverside = "tallabex-v-riverside";
 
@@ -111,7 +110,7 @@ public class OrderTests(ServerFixture server) : PortalContext(server)
         Click(page, "Save Order");
         Click(page, "Confirm");
 
-        page.WaitForAssertion(() => Assert.NotNull(Placed("suite@example.com", 101)), Wait);
+        await EventuallyAsync(() => Assert.NotNull(Placed("suite@example.com", 101)));
         var saved = Placed("suite@example.com", 101)!.Order;
         Assert.Equal((1001, 2001, 10), (saved.FoodMenuOptionId, saved.DrinkMenuOptionId, saved.DrinkMenuQuantity));
         Assert.Equal([1, 3, 4, 8], saved.SelectedFoodMenuOptionItems.Select(i => i.Id).Order());
@@ -138,14 +137,14 @@ public class OrderTests(ServerFixture server) : PortalContext(server)
         Pick(page, "Dietary Requirements", "Other");
         page.WaitForAssertion(() => page.Find(".dialog textarea").Input("No coriander"), Wait);
         page.WaitForAssertion(() => page.FindAll("form").Last().Submit(), Wait);
-        page.WaitForAssertion(() => Assert.Equal(["Peanuts", "Other"], Placed("guest@example.com", 101)!.Dietary.Single(d => d.PersonName == "Jamie Lee").DietaryOptions.Select(o => o.Name)), Wait);
+        await EventuallyAsync(() => Assert.Equal(["Peanuts", "Other"], Placed("guest@example.com", 101)!.Dietary.Single(d => d.PersonName == "Jamie Lee").DietaryOptions.Select(o => o.Name)));
 
         Open(page, "Accessibility");
         page.WaitForAssertion(() => page.Find("#Accessibility").Change(true), Wait);
-        page.WaitForAssertion(() => Assert.True(Placed("guest@example.com", 101)!.Accessibility?.Accessibility), Wait);
+        await EventuallyAsync(() => Assert.True(Placed("guest@example.com", 101)!.Accessibility?.Accessibility));
         page.WaitForAssertion(() => page.Find("#AccessibilityComment").Input("Wheelchair space near the door"), Wait);
         page.WaitForAssertion(() => page.Find("#AccessibilityComment").ParentElement!.ParentElement!.QuerySelector("button.btn-icon")!.Click(), Wait);
-        page.WaitForAssertion(() => Assert.Equal("Wheelchair space near the door", Placed("guest@example.com", 101)!.Accessibility!.Comment), Wait);
+        await EventuallyAsync(() => Assert.Equal("Wheelchair space near the door", Placed("guest@example.com", 101)!.Accessibility!.Comment));
 
         // Ten guests attend: with nine more entries the list is full and no dialog opens.
         Placed("guest@example.com", 101)!.Dietary.AddRange(Enumerable.Range(1, 9).Select(i => new FoodDietaryDto { PersonName = $"Guest {i}", DietaryOptions = [new() { Id = 11, Name = "Vegetarian" }] }));
@@ -202,11 +201,10 @@ public class OrderTests(ServerFixture server) : PortalContext(server)
         page.WaitForAssertion(() => Assert.Contains("Tallabex FC v Harbour City", page.Find(".dialog").TextContent), Wait);
         Click(page, "Copy Order");
 
-        page.WaitForAssertion(() => Assert.NotNull(Placed("suite@example.com", 103)), Wait);
+        await EventuallyAsync(() => Assert.Contains(Services.GetRequiredService<IUiNotificationService>().Current, n => n.Message == "Your order has been copied!"));
         var copy = Placed("suite@example.com", 103)!.Order;
         Assert.Equal((103, 8, 1003, 2002), (copy.EventId, copy.GuestsAttending, copy.FoodMenuOptionId, copy.DrinkMenuOptionId));
         Assert.Equal(3001, Assert.Single(copy.Basket).ProductId);
-        Assert.Contains(Services.GetRequiredService<IUiNotificationService>().Current, n => n.Message == "Your order has been copied!");
     }
 
     [Fact]
@@ -225,9 +223,9 @@ public class OrderTests(ServerFixture server) : PortalContext(server)
         page.WaitForAssertion(() => Assert.Contains("Your account balance is £1,000.00", page.Find(".dialog").TextContent), Wait);
         Click(page, "Pay");
 
-        page.WaitForAssertion(() => Assert.Equal(350, guest.Account.CurrentBalance), Wait);
+        await EventuallyAsync(() => Assert.Equal(["Grazing Boards", "Soft Drinks Package"], Placed("guest@example.com", 101)?.Invoice.Items.Select(i => i.Name)));
         var placed = Placed("guest@example.com", 101)!;
-        Assert.Equal(["Grazing Boards", "Soft Drinks Package"], placed.Invoice.Items.Select(i => i.Name));
+        Assert.Equal(350, guest.Account.CurrentBalance);
         Assert.Null(placed.Order.FoodMenuOptionId);
 
         // The page shows the paid order; a new enhancement is paid on its own.

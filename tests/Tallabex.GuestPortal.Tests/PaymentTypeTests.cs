@@ -10,9 +10,8 @@ using Tallabex.Ordering.Payment;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Job 15: the payment type page's view for the guest's payment type, cards, top-up and purchase orders.</summary>
-public class PaymentTypeTests(ServerFixture server) : PortalContext(server)
+public class PaymentTypeTests() : PortalContext()
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
     private Guest Guest(string email) => Server.Store.Seed.Guests.Single(g => g.Email == email);
 

@@ -10,41 +10,44 @@ using Tallabex.GuestPortal.Server;
 using Tallabex.Hospitality.Blazor;
 using Tallabex.Modularity;
 
+// Each test renders against its own server; run one at a time so timings under load stay as in a browser.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>The stand-in server on a free loopback port, shared by the tests of a class.</summary>
-public sealed class ServerFixture : IAsyncLifetime
+/// <summary>The stand-in server on a free loopback port, with its seed data fresh for each test.</summary>
+public sealed class ServerFixture : IAsyncDisposable
 {
-    private WebApplication _app = default!;
+    private readonly WebApplication _app;
 
-    public string BaseAddress { get; private set; } = default!;
-
-    public PortalStore Store => _app.Services.GetRequiredService<PortalStore>();
-
-    public async Task InitializeAsync()
+    public ServerFixture()
     {
         _app = Program.Build(["--urls", "http://127.0.0.1:0", "--environment", "Production"]);
-        await _app.StartAsync();
+        _app.StartAsync().GetAwaiter().GetResult();
         BaseAddress = _app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First() + "/";
     }
 
-    public async Task DisposeAsync() => await _app.DisposeAsync();
+    public string BaseAddress { get; }
+
+    public PortalStore Store => _app.Services.GetRequiredService<PortalStore>();
+
+    public ValueTask DisposeAsync() => _app.DisposeAsync();
 }
 
 /// <summary>
 /// A bUnit context with the services the startup module registers, its HTTP calls going to the
 /// stand-in server, as the client boots in the browser.
 /// </summary>
-public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>, IAsyncLifetime
+public abstract class PortalContext : BunitContext, IAsyncLifetime
 {
     private sealed record HostEnvironment(string BaseAddress) : IWebAssemblyHostEnvironment
     {
         public string Environment => "Production";
     }
 
-    protected PortalContext(ServerFixture server, IDictionary<string, string?>? settings = null)
+    protected PortalContext(IDictionary<string, string?>? settings = null)
     {
-        Server = server;
+        var server = Server = new ServerFixture();
         JSInterop.Mode = JSRuntimeMode.Loose;
         var configuration = new ConfigurationBuilder()
             .AddJsonFile(Path.Combine(AppContext.BaseDirectory, "client.appsettings.json"))
@@ -60,12 +63,35 @@ public abstract class PortalContext : BunitContext, IClassFixture<ServerFixture>
         Services.AddModuleEngine<HospitalityBlazorModule>(configuration);
     }
 
+    /// <summary>How long a test waits for the page or the server.</summary>
+    protected static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
     protected ServerFixture Server { get; }
 
     Task IAsyncLifetime.InitializeAsync() => Task.CompletedTask;
 
     /// <summary>Some services (the hub) can only be disposed asynchronously.</summary>
-    async Task IAsyncLifetime.DisposeAsync() => await base.DisposeAsync();
+    async Task IAsyncLifetime.DisposeAsync()
+    {
+        await base.DisposeAsync();
+        await Server.DisposeAsync();
+    }
+
+    /// <summary>Waits for what changes without a render to wait for (the address, the server's data).</summary>
+    protected static async Task EventuallyAsync(Action assertion)
+    {
+        for (var until = DateTime.UtcNow + Wait; ; await Task.Delay(50))
+        {
+            try
+            {
+                assertion();
+                return;
+            }
+            catch (Exception) when (DateTime.UtcNow < until)
+            {
+            }
+        }
+    }
 
     /// <summary>Runs the modules' initialization, as the start does before the first render.</summary>
     protected Task StartAsync() => Services.InitializeModulesAsync();

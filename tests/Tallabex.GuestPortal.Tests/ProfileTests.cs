@@ -13,9 +13,8 @@ using Tallabex.GuestPortal.Shared.Pages.Profile.Invoices;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Jobs 11-14: account details, change of password, purchase history and invoices, against the stand-in server.</summary>
-public class ProfileTests(ServerFixture server) : PortalContext(server)
+public class ProfileTests() : PortalContext()
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
     private Guest Guest(string email) => Server.Store.Seed.Guests.Single(g => g.Email == email);
 

@@ -6,7 +6,7 @@ using Tallabex.GuestPortal.Shared.Pages.Search;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Job 7: the search page and the header's search dialog, against the stand-in server's index.</summary>
-public class SearchTests(ServerFixture server) : PortalContext(server)
+public class SearchTests() : PortalContext()
 {
     [Fact]
     public async Task A_search_shows_the_matching_hits_per_category_with_counts_and_pages()

@@ -11,7 +11,7 @@ using Tallabex.Hospitality.Blazor;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Jobs 1-4: the layout, the theme, the error pages and the analytics settings, against the stand-in server.</summary>
-public class ShellTests(ServerFixture server) : PortalContext(server, new Dictionary<string, string?> { ["Themes:8:Palette:Secondary"] = "#123456" })
+public class ShellTests() : PortalContext(new Dictionary<string, string?> { ["Themes:8:Palette:Secondary"] = "#123456" })
 {
     [Fact]
     public async Task The_layout_shows_the_site_logo_and_the_footer_terms_links()

@@ -10,7 +10,7 @@ using Tallabex.GuestPortal.Shared.Stores;
 namespace Tallabex.GuestPortal.Tests;
 
 /// <summary>Issue 3: the start runs every module, so SharedModule's services and mappings are there.</summary>
-public class StartupTests(ServerFixture server) : PortalContext(server)
+public class StartupTests() : PortalContext()
 {
     [Fact]
     public async Task The_startup_module_registers_the_shared_services_maps_the_blocks_and_reads_the_analytics_settings()
