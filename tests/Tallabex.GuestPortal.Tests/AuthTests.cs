@@ -19,10 +19,6 @@ public class AuthTests : PortalContext
 
     private NavigationManager Navigation => Services.GetRequiredService<NavigationManager>();
 
-    /// <summary>The page in the layout, as the router shows it.</summary>
-    private IRenderedComponent<AnonymousLayout> RenderPage<TPage>() where TPage : IComponent
-        => Render<AnonymousLayout>(p => p.Add(l => l.Body, b => { b.OpenComponent<TPage>(0); b.CloseComponent(); }));
-
     /// <summary>Finds the element and acts on it on the renderer's dispatcher, so no re-render of the layout comes in between.</summary>
     private static Task On(IRenderedComponent<AnonymousLayout> cut, string selector, Action<AngleSharp.Dom.IElement> act)
         => cut.InvokeAsync(() => act(cut.Find(selector)));
@@ -30,7 +26,7 @@ public class AuthTests : PortalContext
 
     private async Task<IRenderedComponent<AnonymousLayout>> SignInThroughThePageAsync(string email, string password)
     {
-        var page = RenderPage<SignInPage>();
+        var page = RenderInLayout(Page<SignInPage>());
         page.WaitForElement("#username", TimeSpan.FromSeconds(10));
         await On(page, "#username", e => e.Change(email));
         await On(page, "#password", e => e.Change(password));
@@ -62,7 +58,7 @@ public class AuthTests : PortalContext
         await StartAsync();
         var token = (await Services.GetRequiredService<Tallabex.GuestPortal.Services.IAuthService>()
             .SignInAsync(new("guest@example.com", "Password1!", false, true), string.Empty)).AccessToken;
-        var layout = Render<AnonymousLayout>(p => p.Add(l => l.Body, b => b.AddContent(0, "page body")));
+        var layout = RenderInLayout(b => b.AddContent(0, "page body"));
         layout.WaitForAssertion(() => Assert.Contains("Hello Alex Morgan", layout.Markup), TimeSpan.FromSeconds(10));
 
         await On(layout, ".dropdown-trigger", e => e.Click());
@@ -83,14 +79,14 @@ public class AuthTests : PortalContext
 
         await SignInThroughThePageAsync("new@example.com", "Password1!");
         await EventuallyAsync(() => Assert.EndsWith("/accept-terms", Navigation.Uri));
-        var terms = RenderPage<TermsAndConditionsAcceptPage>();
+        var terms = RenderInLayout(Page<TermsAndConditionsAcceptPage>());
         terms.WaitForAssertion(() => Assert.Contains("the venue's hospitality terms", terms.Markup), TimeSpan.FromSeconds(10));
         await On(terms, "#AcceptTerms", e => e.Change(true));
         await On(terms, "form", e => e.Submit());
 
         await EventuallyAsync(() => Assert.EndsWith("/set-password", Navigation.Uri));
         Assert.True(guest.HasAgreedToTermsAndConditions);
-        var setPassword = RenderPage<TermsSetPasswordPage>();
+        var setPassword = RenderInLayout(Page<TermsSetPasswordPage>());
         setPassword.WaitForElement("form", TimeSpan.FromSeconds(10));
         await On(setPassword, "input[placeholder='New Password']", e => e.Change("Newpass123"));
         await On(setPassword, "input[placeholder='Confirm Password']", e => e.Change("Newpass12"));
@@ -108,7 +104,7 @@ public class AuthTests : PortalContext
     {
         await StartAsync();
         var guest = Server.Store.Seed.Guests.Single(g => g.Email == "guest@example.com");
-        var forgot = RenderPage<ForgotPasswordView>();
+        var forgot = RenderInLayout(Page<ForgotPasswordView>());
         forgot.WaitForElement("#Email", TimeSpan.FromSeconds(10));
         await On(forgot, "#Email", e => e.Change("guest@example.com"));
         await On(forgot, "form", e => e.Submit());
@@ -116,7 +112,7 @@ public class AuthTests : PortalContext
         var token = guest.PasswordResetToken!;
 
         Navigation.NavigateTo($"/reset-password?UserId={guest.Id}&ResetToken={token}");
-        var reset = RenderPage<ResetPasswordPage>();
+        var reset = RenderInLayout(Page<ResetPasswordPage>());
         reset.WaitForElement("#Password", TimeSpan.FromSeconds(10));
         await On(reset, "#Password", e => e.Change("Another123"));
         await On(reset, "#ConfirmPassword", e => e.Change("Another123"));
@@ -134,11 +130,11 @@ public class AuthTests : PortalContext
         var guest = Server.Store.Seed.Guests.Single(g => g.Email == "guest@example.com");
 
         Navigation.NavigateTo($"/reset-password?UserId={guest.Id}&ResetToken=not-a-token");
-        var reset = RenderPage<ResetPasswordPage>();
+        var reset = RenderInLayout(Page<ResetPasswordPage>());
         reset.WaitForAssertion(() => Assert.Contains("Token is invalid or expired", reset.Markup), TimeSpan.FromSeconds(10));
 
         Navigation.NavigateTo("/reset/login?ResetToken=not-a-token");
-        var resetLogin = RenderPage<ResetLoginPage>();
+        var resetLogin = RenderInLayout(Page<ResetLoginPage>());
         resetLogin.WaitForElement("#Password", TimeSpan.FromSeconds(10));
         await On(resetLogin, "#Password", e => e.Change("Another123"));
         await On(resetLogin, "#ConfirmPassword", e => e.Change("Another123"));

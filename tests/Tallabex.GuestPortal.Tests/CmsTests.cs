@@ -16,22 +16,8 @@ public class CmsTests : PortalContext
         SetRendererInfo(new RendererInfo("WebAssembly", true));
     }
 
-    /// <summary>The page component with its route parameters, as the router gives it to the layout.</summary>
-    private static RenderFragment Page<TPage>(params (string Name, object? Value)[] parameters) where TPage : IComponent => b =>
-    {
-        b.OpenComponent<TPage>(0);
-        foreach (var (name, value) in parameters)
-        {
-            b.AddComponentParameter(1, name, value);
-        }
-        b.CloseComponent();
-    };
-
     private static string? Meta(IRenderedComponent<HeadOutlet> head, string attribute, string name)
         => head.Find($"meta[{attribute}='{name}']").GetAttribute("content");
-
-    private IRenderedComponent<AnonymousLayout> RenderInLayout(RenderFragment page)
-        => Render<AnonymousLayout>(p => p.Add(l => l.Body, page));
 
     [Fact]
     public async Task The_standard_page_renders_every_block_kind()

@@ -28,7 +28,6 @@ public class OrderTests() : PortalContext()
 
     private OrderSeed Data => Server.Store.Seed.Orders;
 
-    private Guest Guest(string email) => Server.Store.Seed.Guests.Single(g => g.Email == email);
 
     private PlacedOrder? Placed(string email, int eventId)
         => Data.Orders.SingleOrDefault(o => o.GuestId == Guest(email).Id && o.EventId == eventId && o.StashId == 201);
@@ -110,9 +109,8 @@ public class OrderTests() : PortalContext()
         Click(page, "Save Order");
         Click(page, "Confirm");
 
-        await EventuallyAsync(() => Assert.NotNull(Placed("suite@example.com", 101)));
+        await EventuallyAsync(() => Assert.Equal((1001, 2001, 10), Placed("suite@example.com", 101)?.Order is { } o ? (o.FoodMenuOptionId, o.DrinkMenuOptionId, o.DrinkMenuQuantity) : default));
         var saved = Placed("suite@example.com", 101)!.Order;
-        Assert.Equal((1001, 2001, 10), (saved.FoodMenuOptionId, saved.DrinkMenuOptionId, saved.DrinkMenuQuantity));
         Assert.Equal([1, 3, 4, 8], saved.SelectedFoodMenuOptionItems.Select(i => i.Id).Order());
         var pie = Assert.Single(saved.Basket);
         Assert.Equal([2, 5], pie.Modifiers.Where(m => m.Selected).Select(m => m.Id));

@@ -13,7 +13,6 @@ namespace Tallabex.GuestPortal.Tests;
 public class PaymentTypeTests() : PortalContext()
 {
 
-    private Guest Guest(string email) => Server.Store.Seed.Guests.Single(g => g.Email == email);
 
     private List<CardRecord> Cards(int guestId) => Server.Store.Seed.Profile.Cards.Where(c => c.GuestId == guestId).ToList();
 
@@ -24,13 +23,7 @@ public class PaymentTypeTests() : PortalContext()
     {
         SignIn(email);
         await StartAsync();
-        return Render<AnonymousLayout>(p => p.Add(l => l.Body, b =>
-        {
-            b.OpenComponent<PaymentTypePage>(0);
-            b.CloseComponent();
-            b.OpenComponent<DialogProvider>(1);
-            b.CloseComponent();
-        }));
+        return RenderInLayout(Page<PaymentTypePage>());
     }
 
     private static Task ClickButton(IRenderedComponent<AnonymousLayout> page, string text)

@@ -6,7 +6,10 @@ using Microsoft.AspNetCore.Components.Infrastructure;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.AspNetCore.Components;
+using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.GuestPortal.Server;
+using Tallabex.GuestPortal.Shared.Layout;
 using Tallabex.Hospitality.Blazor;
 using Tallabex.Modularity;
 
@@ -95,6 +98,27 @@ public abstract class PortalContext : BunitContext, IAsyncLifetime
 
     /// <summary>Runs the modules' initialization, as the start does before the first render.</summary>
     protected Task StartAsync() => Services.InitializeModulesAsync();
+
+    protected Guest Guest(string email) => Server.Store.Seed.Guests.Single(g => g.Email == email);
+
+    /// <summary>The page component with its route parameters, as the router gives it to the layout.</summary>
+    protected static RenderFragment Page<TPage>(params (string Name, object? Value)[] parameters) where TPage : IComponent => b =>
+    {
+        b.OpenComponent<TPage>(0);
+        foreach (var (name, value) in parameters)
+        {
+            b.AddComponentParameter(1, name, value);
+        }
+        b.CloseComponent();
+    };
+
+    /// <summary>The body in the layout (which loads the site first), with the dialogs beside it as App places them.</summary>
+    protected IRenderedComponent<AnonymousLayout> RenderInLayout(RenderFragment body) => Render<AnonymousLayout>(p => p.Add(l => l.Body, b =>
+    {
+        b.AddContent(0, body);
+        b.OpenComponent<DialogProvider>(1);
+        b.CloseComponent();
+    }));
 
     /// <summary>Signs the guest in the way the browser keeps it: the token in local storage.</summary>
     protected string SignIn(string email)

@@ -16,7 +16,6 @@ namespace Tallabex.GuestPortal.Tests;
 public class ProfileTests() : PortalContext()
 {
 
-    private Guest Guest(string email) => Server.Store.Seed.Guests.Single(g => g.Email == email);
 
     private InvoiceRecord Invoice(int id) => Server.Store.Seed.Profile.Invoices.Single(i => i.Id == id);
 
@@ -30,13 +29,7 @@ public class ProfileTests() : PortalContext()
     {
         SignIn(email);
         await StartAsync();
-        return Render<AnonymousLayout>(p => p.Add(l => l.Body, b =>
-        {
-            b.OpenComponent<TPage>(0);
-            b.CloseComponent();
-            b.OpenComponent<DialogProvider>(1);
-            b.CloseComponent();
-        }));
+        return RenderInLayout(Page<TPage>());
     }
 
     [Fact]

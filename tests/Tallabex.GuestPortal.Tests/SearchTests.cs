@@ -13,7 +13,7 @@ public class SearchTests() : PortalContext()
     {
         await StartAsync();
         Services.GetRequiredService<NavigationManager>().NavigateTo("/search?q=stadium");
-        var page = Render<AnonymousLayout>(p => p.Add(l => l.Body, b => { b.OpenComponent<SearchPage>(0); b.CloseComponent(); }));
+        var page = RenderInLayout(Page<SearchPage>());
 
         page.WaitForAssertion(() => Assert.Contains("You've viewed 6 of 9 items", page.Markup), TimeSpan.FromSeconds(10));
         Assert.Equal(["ALL RESULTS", "Events", "Hospitality Packages", "Seasonal Packages", "News & Articles", "Video", "Other"],
@@ -46,7 +46,7 @@ public class SearchTests() : PortalContext()
         }
         JSInterop.Setup<ElementInfo>("tallabex.elementInfo", ".second-bar").SetResult(new ElementInfo(new BoundingClientRect(0, 80, 0, 0, 0, 80)));
         var navigation = Services.GetRequiredService<NavigationManager>();
-        var layout = Render<AnonymousLayout>(p => p.Add(l => l.Body, b => b.AddContent(0, "page body")));
+        var layout = RenderInLayout(b => b.AddContent(0, "page body"));
         var dialog = layout.WaitForComponent<SearchDialog>(TimeSpan.FromSeconds(10));
 
         await dialog.InvokeAsync(() => dialog.Find("a").Click());

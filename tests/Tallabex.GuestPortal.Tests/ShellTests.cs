@@ -17,7 +17,7 @@ public class ShellTests() : PortalContext(new Dictionary<string, string?> { ["Th
     public async Task The_layout_shows_the_site_logo_and_the_footer_terms_links()
     {
         await StartAsync();
-        var layout = Render<AnonymousLayout>(p => p.Add(l => l.Body, b => b.AddContent(0, "page body")));
+        var layout = RenderInLayout(b => b.AddContent(0, "page body"));
 
         layout.WaitForAssertion(() =>
         {

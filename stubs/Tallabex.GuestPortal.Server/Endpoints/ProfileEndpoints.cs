@@ -2,6 +2,7 @@
 // password), purchase history, invoices and statement, and paying an invoice from the drawdown
 // balance or by card (through the card billing stand-in).
 using System.ComponentModel;
+using System.Extensions;
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json.Serialization;
@@ -476,14 +477,11 @@ public static class ProfileEndpoints
             Countries = store.Seed.Profile.Countries.ToList(),
             BirthDay = new BirthDayDto { Day = guest.Profile.BirthDay.Day, Month = guest.Profile.BirthDay.Month, Year = guest.Profile.BirthDay.Year },
             PaymentType = account.PaymentTypeId == GuestPaymentTypeEnum.Account && account.SubPaymentTypeId is { } sub
-                ? Describe(sub)
-                : Describe(account.PaymentTypeId),
+                ? sub.GetDescription()
+                : account.PaymentTypeId.GetDescription(),
             RemoveAvatar = false,
         };
     }
-
-    private static string Describe(Enum value)
-        => value.GetType().GetField(value.ToString())?.GetCustomAttribute<DescriptionAttribute>()?.Description ?? value.ToString();
 
     /// <summary>The form's fields as the client's multipart names them (property names, BirthDay.Day ...).</summary>
     private static ProfileUpdateDto ProfileOfForm(IFormCollection form)
