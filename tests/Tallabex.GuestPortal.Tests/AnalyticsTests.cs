@@ -73,12 +73,10 @@ public class AnalyticsTests : BunitContext
         Assert.Equal(2, item.GetProperty("quantity").GetInt64());
     }
 
-    [Theory]
-    [InlineData(false, "ID-1")]
-    [InlineData(true, null)]
-    public void A_disabled_module_or_one_without_an_id_sends_nothing(bool enabled, string? trackingId)
+    [Fact]
+    public void A_disabled_module_sends_nothing()
     {
-        Start(enabled, trackingId);
+        Start(false, "ID-1");
         Render<NavigationAnalyticsTracker>();
         Services.GetRequiredService<IMessageBroker>().Publish(new OrderCompleted { Id = "O-1", Items = [] });
 

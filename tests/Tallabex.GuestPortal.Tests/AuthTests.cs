@@ -23,7 +23,6 @@ public class AuthTests : PortalContext
     private static Task On(IRenderedComponent<AnonymousLayout> cut, string selector, Action<AngleSharp.Dom.IElement> act)
         => cut.InvokeAsync(() => act(cut.Find(selector)));
 
-
     private async Task<IRenderedComponent<AnonymousLayout>> SignInThroughThePageAsync(string email, string password)
     {
         var page = RenderInLayout(Page<SignInPage>());

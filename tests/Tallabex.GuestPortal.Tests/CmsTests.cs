@@ -9,7 +9,6 @@ namespace Tallabex.GuestPortal.Tests;
 /// <summary>Job 5: the CMS pages and blocks, loaded through ContentLoader from the stand-in server's site.</summary>
 public class CmsTests : PortalContext
 {
-
     public CmsTests() : base()
     {
         // The browser's renderer: interactive, never a prerender.

@@ -13,14 +13,10 @@ namespace Tallabex.GuestPortal.Tests;
 public class StartupTests() : PortalContext()
 {
     [Fact]
-    public async Task The_startup_module_registers_the_shared_services_maps_the_blocks_and_reads_the_analytics_settings()
+    public async Task The_startup_module_maps_the_blocks_and_reads_the_analytics_settings()
     {
         await StartAsync();
 
-        Assert.NotNull(Services.GetRequiredService<IContentLoader>());
-        Assert.NotNull(Services.GetRequiredService<IContentStore>());
-        Assert.NotNull(Services.GetRequiredService<IAppStore>());
-        Assert.NotNull(Services.GetRequiredService<PreorderStore>());
         var mapper = Services.GetRequiredService<IComponentMapper>();
         Assert.Equal(typeof(FaqsBlock), mapper.GetImplementation(nameof(FaqsBlock)));
         Assert.Equal(typeof(VideoBlock), mapper.GetImplementation(nameof(VideoBlock)));

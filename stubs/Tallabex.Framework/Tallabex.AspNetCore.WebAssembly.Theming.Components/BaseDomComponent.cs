@@ -19,8 +19,6 @@ public abstract class BaseDomComponent : BaseComponent
     [Parameter(CaptureUnmatchedValues = true)]
     public Dictionary<string, object>? Attributes { get; set; }
 
-    public ElementReference Element { get; set; }
-
     /// <summary>Markup to render as HTML rather than as text.</summary>
     public static MarkupString Html(string? html) => new(html ?? string.Empty);
 

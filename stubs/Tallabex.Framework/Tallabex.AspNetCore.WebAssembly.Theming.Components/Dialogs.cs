@@ -61,8 +61,6 @@ public class DialogResult
 {
     public object? Data { get; init; }
 
-    public Type? DataType => Data?.GetType();
-
     public bool Cancelled { get; init; }
 
     public static DialogResult Ok(object? data = null) => new() { Data = data };
@@ -339,8 +337,6 @@ public class MessageBox : BaseDomComponent
     [Parameter] public string? CancelText { get; set; }
 
     protected Task OnYesClicked() => DialogInstance?.CloseAsync(DialogResult.Ok(true)) ?? Task.CompletedTask;
-
-    protected Task OnNoClicked() => DialogInstance?.CloseAsync(DialogResult.Ok(false)) ?? Task.CompletedTask;
 
     protected Task OnCancelClicked() => DialogInstance?.CancelAsync() ?? Task.CompletedTask;
 

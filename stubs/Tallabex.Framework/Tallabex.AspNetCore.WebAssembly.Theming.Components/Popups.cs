@@ -172,8 +172,6 @@ public class Transition : ComponentBase, IDisposable
     [Parameter] public string? LeaveTo { get; set; }
     [Parameter] public RenderFragment<Transition>? ChildContent { get; set; }
 
-    public bool IsShown => _phase is Phase.Entering or Phase.Shown;
-
     /// <summary>The classes for the content's element in the current phase.</summary>
     public string CssClass => string.Join(' ', (_phase switch
     {

@@ -1,6 +1,5 @@
 // Stand-in for the maker's basic UI components (Tallabex.AspNetCore.WebAssembly.Theming.Components):
 // buttons, icons, images, cards and alert boxes that render plain HTML with merged classes and styles.
-using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -53,10 +52,7 @@ public abstract class ThemedComponent : BaseDomComponent
         ? null
         : color.StartsWith('#') || color.StartsWith("rgb") || color.StartsWith("var(") || color is "transparent" or "currentColor"
             ? color
-            : $"var(--palette-{color}, {color})";
-
-    protected static string Px(double value) => value.ToString(CultureInfo.InvariantCulture) + "px";
-}
+            : $"var(--palette-{color}, {color})";}
 
 public enum ButtonType
 {

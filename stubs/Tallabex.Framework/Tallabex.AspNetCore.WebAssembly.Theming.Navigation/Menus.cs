@@ -19,10 +19,8 @@ public class ApplicationMenuItem(string name, string displayName, string url)
 
     public Dictionary<string, object>? CustomData { get; set; }
 
-    /// <summary>Decides, each time the menu is shown, whether the item is.</summary>
-    public Func<bool>? IsVisible { get; set; }
-
-    public bool Visible() => IsVisible?.Invoke() ?? true;
+    /// <summary>Whether the item is shown: every item is.</summary>
+    public bool Visible() => true;
 }
 
 public class ApplicationMenu(string name)

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using Reactive.Bindings;
 using Tallabex.ExceptionHandling;
-using Tallabex.GuestPortal.Http;
 using Tallabex.GuestPortal.Services;
 using Tallabex.GuestPortal.Shared.Helpers;
 using Tallabex.GuestPortal.Users.Dtos;
