@@ -24,6 +24,7 @@ public sealed class HospitalityBlazorModule : Module
         Configure<MenuOptions>(options => options.Get("User").Items.AddRange(
         [
             new ApplicationMenuItem("AccountDetails", "Account details", "profile/account-details"),
+            new ApplicationMenuItem("MyEvents", "My events", "profile/my-events"),
             new ApplicationMenuItem("Messages", "Messages", "profile/messages"),
             new ApplicationMenuItem("PurchaseHistory", "Purchase history", "profile/purchase-history"),
             new ApplicationMenuItem("Invoices", "Invoices", "profile/invoices"),

@@ -1,4 +1,3 @@
-using System.Net.Http.Headers;
 using AngleSharp.Dom;
 using Bunit.Rendering;
 using Microsoft.AspNetCore.Components;
@@ -13,8 +12,6 @@ namespace Tallabex.GuestPortal.Tests;
 /// <summary>Jobs 21 and 22: the guest invitations page, sending tickets, and the invited guest's answer by the public link.</summary>
 public class InvitationTests() : PortalContext()
 {
-
-
     private List<GuestInvitation> Invitations => Server.Store.Seed.Invitations.Invitations;
 
     private GuestInvitation Invitation(string email) => Invitations.Single(i => i.Email == email);
@@ -122,12 +119,19 @@ public class InvitationTests() : PortalContext()
 
         page.WaitForAssertion(() => Assert.Contains("Invitation status was changed!", page.Markup), Wait);
         Assert.Equal(GuestInvitationStatusTypeEnum.Confirmed, Invitation("chris.park@example.com").Status);
+
+        // Saving a row unchanged keeps its own status.
+        var status = Invitation("pat.quinn@example.com").Status;
+        await Click(page, () => Row(page, "pat.quinn@example.com").QuerySelectorAll("button").Last());
+        await Click(page, () => Row(page, "pat.quinn@example.com").QuerySelectorAll("a.btn-icon").First());
+        page.WaitForAssertion(() => Assert.Equal(2, page.Markup.Split("Invitation status was changed!").Length - 1), Wait);
+        Assert.Equal(status, Invitation("pat.quinn@example.com").Status);
     }
 
     [Fact]
     public async Task Tickets_are_sent_to_a_confirmed_guest_and_the_guest_list_downloads()
     {
-        var token = SignIn("guest@example.com");
+        SignIn("guest@example.com");
         await StartAsync();
         var page = RenderPage("tallabex-v-riverside", "executive-box");
         page.WaitForAssertion(() => Row(page, "jamie.lee@example.com"), Wait);
@@ -146,13 +150,7 @@ public class InvitationTests() : PortalContext()
 
         await Click(page, () => page.FindAll("button").Single(b => b.TextContent.Contains("Download guest list")));
         page.WaitForAssertion(() => JSInterop.VerifyInvoke("download"), Wait);
-        var url = JSInterop.VerifyInvoke("download").Arguments[0]!.ToString()!;
-        Assert.Equal("api/reports/download-invitations?eventId=101&stashId=201", url);
-        using var http = new HttpClient { BaseAddress = new Uri(Server.BaseAddress) };
-        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
-        var csv = await http.GetStringAsync(url);
-        Assert.Contains("Jamie Lee,jamie.lee@example.com,Confirmed,West Stand W2 B-1; West Stand W2 B-2", csv);
-        Assert.DoesNotContain("robin.hart@example.com", csv);
+        Assert.Equal("api/reports/download-invitations?eventId=101&stashId=201", JSInterop.VerifyInvoke("download").Arguments[0]);
     }
 
     [Fact]

@@ -6,20 +6,16 @@ using Microsoft.AspNetCore.Components;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.GuestPortal.Messages.Dtos;
 using Tallabex.GuestPortal.Server.Endpoints;
-using Tallabex.GuestPortal.Shared.Dialogs;
 using Tallabex.GuestPortal.Shared.Hubs;
-using Tallabex.GuestPortal.Shared.Models;
+using Tallabex.GuestPortal.Shared.Pages.Profile;
 using Tallabex.GuestPortal.Shared.Pages.Profile.Messages;
 using Tallabex.GuestPortal.Shared.Stores;
-using Tallabex.Ordering.Events;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 23 and 24: the guest's messages with the header's unread count, and the event filter dialog with the app store.</summary>
+/// <summary>Jobs 23 and 24: the guest's messages with the header's unread count, and My Events narrowed through the event filter dialog and the app store.</summary>
 public class MessageTests() : PortalContext()
 {
-
-
     private List<StoredMessage> Messages => Server.Store.Seed.Messages;
 
     /// <summary>The header's envelope, the messages page and the dialogs, with the hub connected as the layout connects it.</summary>
@@ -145,41 +141,37 @@ public class MessageTests() : PortalContext()
     }
 
     [Fact]
-    public async Task The_filter_dialog_returns_the_chosen_filter_and_the_app_store_holds_it()
+    public async Task My_events_show_the_events_that_match_the_filter_chosen_in_the_filter_dialog()
     {
+        SignIn("guest@example.com");
         await StartAsync();
-        var store = Services.GetRequiredService<IAppStore>();
-        var dialogs = Render<DialogProvider>();
-        var reference = Services.GetRequiredService<IDialogService>().Show<EventFilterDialog>("Filter");
-        dialogs.WaitForAssertion(() => Assert.Contains("Women's League", dialogs.Markup), Wait);
-
-        IElement Button(string text) => dialogs.FindAll("button").Single(b => b.TextContent.Trim() == text);
-        void Choose(string text)
+        var page = RenderInLayout(Page<MyEventsPage>());
+        List<string> Events() => page.FindAll("tbody tr").Select(r => r.QuerySelector("td")!.TextContent).ToList();
+        IElement Button(string text) => page.FindAll("button").Single(b => b.TextContent.Trim().StartsWith(text));
+        void Filter(params string[] choices)
         {
-            Button(text).Click();
-            dialogs.WaitForAssertion(() => Assert.Contains("btn-primary", Button(text).ClassName), Wait);
+            Button("Filter").Click();
+            page.WaitForAssertion(() => Assert.Contains("Type of event", page.Find("[role=dialog]").TextContent), Wait);
+            foreach (var choice in choices)
+            {
+                Button(choice).Click();
+                // Chosen, the button is no longer an unchosen (quaternary) one.
+                page.WaitForAssertion(() => Assert.DoesNotContain("btn-quaternary", Button(choice).ClassName), Wait);
+            }
+            Button("Apply").Click();
         }
-        Choose("Matches");
-        Choose("Women's games");
-        Choose("Women's League");
-        Button("Custom date").Click();
-        Button("Apply").Click();
+        page.WaitForAssertion(() => Assert.Equal(4, Events().Count), Wait);
+        Assert.Equal("profile/my-events/guest-invitations/summer-concert/executive-box/201", page.FindAll("tbody tr a")[^1].GetAttribute("href"));
 
-        var filter = Assert.IsType<FilterDataModel>((await reference.Result).Data);
-        store.SetFilter(filter);
-        Assert.Equal((1, EventCompetitionGenderEnum.Women, 2), (store.SaleGroup.Value.Id, store.Gender.Value, store.Competition.Value.Id));
-        Assert.True(store.DateTo.Value > store.DateFrom.Value);
-        // The dates make one filter.
-        Assert.Equal(4, store.FilterCount());
+        Filter("Matches", "League");
+        page.WaitForAssertion(() => Assert.Equal(["Tallabex FC v Northbridge Athletic", "Tallabex FC v Riverside United"], Events()), Wait);
+        Assert.Equal("Filter (2)", Button("Filter").TextContent);
 
-        // Opened again, it starts from the store's filter; a type of event without sport drops the team and the competition.
-        reference = Services.GetRequiredService<IDialogService>().Show<EventFilterDialog>("Filter");
-        dialogs.WaitForAssertion(() => Assert.Contains("btn-primary", Button("Women's League").ClassName), Wait);
-        Choose("Concerts");
-        Button("Apply").Click();
-        store.SetFilter(Assert.IsType<FilterDataModel>((await reference.Result).Data));
-
-        Assert.Equal((2, null, null), (store.SaleGroup.Value.Id, store.Gender.Value, store.Competition.Value));
-        Assert.Equal(2, store.FilterCount());
+        // Opened again on the store's filters: a type of event without sport drops the competition.
+        Filter("Concerts");
+        page.WaitForAssertion(() => Assert.Equal(["Summer Concert"], Events()), Wait);
+        Filter("Clear all");
+        page.WaitForAssertion(() => Assert.Equal(4, Events().Count), Wait);
+        Assert.Equal(0, Services.GetRequiredService<IAppStore>().FilterCount());
     }
 }

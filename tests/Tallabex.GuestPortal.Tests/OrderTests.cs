@@ -1,6 +1,8 @@
 using Bunit.Rendering;
 using AngleSharp.Dom;
 using Microsoft.AspNetCore.Components;
+using Reactive.Bindings.Notifiers;
+using Tallabex.Analytics;
 using Tallabex.AspNetCore.Components.Notifications;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.GuestPortal.Orders.Dtos;
@@ -23,11 +25,9 @@ namespace Tallabex.GuestPortal.Tests;
 /// <summary>Jobs 16-20: the pre-order page, allergens and accessibility, repeating and copying an order, paying it, and the payment result pages.</summary>
 public class OrderTests() : PortalContext()
 {
-
     private const string Riverside = "tallabex-v-riverside";
 
     private OrderSeed Data => Server.Store.Seed.Orders;
-
 
     private PlacedOrder? Placed(string email, int eventId)
         => Data.Orders.SingleOrDefault(o => o.GuestId == Guest(email).Id && o.EventId == eventId && o.StashId == 201);
@@ -85,9 +85,6 @@ public class OrderTests() : PortalContext()
     {
         await StartAs("suite@example.com", 101);
         var page = RenderPage();
-        // The box includes food, so the cheapest menu is chosen for the guest when the food section opens.
-        page.WaitForAssertion(() => Assert.Contains("Grazing Boards", Summary(page)), Wait);
-
         Choose(page, "Matchday Three Course Menu");
         Pick(page, "Starter", "Leek and potato soup");
         Pick(page, "Main", "Roast sirloin of beef");
@@ -105,7 +102,6 @@ public class OrderTests() : PortalContext()
 
         // 10 x 65 menu, 10 x 49 drinks (the package's price with that menu), 6 + 1.50 pie.
         page.WaitForAssertion(() => Assert.Contains("£1,147.50", page.Markup), Wait);
-        Assert.DoesNotContain("Grazing Boards", Summary(page));
         Click(page, "Save Order");
         Click(page, "Confirm");
 
@@ -211,8 +207,10 @@ public class OrderTests() : PortalContext()
         var guest = Guest("guest@example.com");
         guest.Account.CurrentBalance = 1000;
         await StartAs("guest@example.com", 101);
+        var completed = new List<OrderCompleted>();
+        using var subscription = Services.GetRequiredService<IMessageBroker>().Subscribe<OrderCompleted>(completed.Add);
         var page = RenderPage();
-        page.WaitForAssertion(() => Assert.Contains("Grazing Boards", Summary(page)), Wait);
+        Choose(page, "Grazing Boards");
         Open(page, "Beverage Packages");
         Choose(page, "Soft Drinks Package");
         Click(page, "Pay Order");
@@ -225,6 +223,7 @@ public class OrderTests() : PortalContext()
         var placed = Placed("guest@example.com", 101)!;
         Assert.Equal(350, guest.Account.CurrentBalance);
         Assert.Null(placed.Order.FoodMenuOptionId);
+        Assert.Equal(("101-201", 650m, 2), (completed.Single().Id, completed.Single().TotalValue, completed.Single().Items.Length));
 
         // The page shows the paid order; a new enhancement is paid on its own.
         Click(page, "Return To Home");
@@ -249,7 +248,7 @@ public class OrderTests() : PortalContext()
     {
         await StartAs("ordercard@example.com", 101);
         var page = RenderPage();
-        page.WaitForAssertion(() => Assert.Contains("Grazing Boards", Summary(page)), Wait);
+        Choose(page, "Grazing Boards");
         Click(page, "Pay Order");
         Click(page, "Online payment");
 

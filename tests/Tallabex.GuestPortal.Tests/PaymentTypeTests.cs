@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Tallabex.AspNetCore.WebAssembly.Theming.Components;
 using Tallabex.GuestPortal.Server;
@@ -12,8 +13,6 @@ namespace Tallabex.GuestPortal.Tests;
 /// <summary>Job 15: the payment type page's view for the guest's payment type, cards, top-up and purchase orders.</summary>
 public class PaymentTypeTests() : PortalContext()
 {
-
-
     private List<CardRecord> Cards(int guestId) => Server.Store.Seed.Profile.Cards.Where(c => c.GuestId == guestId).ToList();
 
     private List<PurchaseOrderRecord> PurchaseOrders => Server.Store.Seed.Profile.PurchaseOrders;
@@ -91,7 +90,8 @@ public class PaymentTypeTests() : PortalContext()
         page.WaitForAssertion(() => Assert.NotNull(page.Find("[role=dialog] #CardName")), Wait);
         await page.InvokeAsync(() => page.Find("[role=dialog] #CardName").Change("Weekend Visa"));
         await page.InvokeAsync(() => page.Find("[role=dialog] form").Submit());
-        page.WaitForAssertion(() => Assert.Equal("", page.Find("[role=dialog] #CardName").GetAttribute("value")), Wait);
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        page.WaitForAssertion(() => Assert.Contains("/payment/cancelled/101?returnUrl=", navigation.Uri), Wait);
         Assert.Single(Cards(100));
 
         Server.Store.Billing.Approves = true;
@@ -100,7 +100,8 @@ public class PaymentTypeTests() : PortalContext()
             await page.InvokeAsync(() => page.Find("[role=dialog] #CardName").Change("Weekend Visa"));
             WaitUntilIdle(page);
             await page.InvokeAsync(() => page.Find("[role=dialog] form").Submit());
-            page.WaitForAssertion(() => Assert.Equal(2, Cards(100).Count), Wait);
+            page.WaitForAssertion(() => Assert.Contains("/payment/completed/101?returnUrl=", navigation.Uri), Wait);
+            Assert.Equal(2, Cards(100).Count);
         }
         finally
         {

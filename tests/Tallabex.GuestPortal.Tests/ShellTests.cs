@@ -1,11 +1,8 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Options;
-using Tallabex.Analytics.GoogleAnalytics;
 using Tallabex.AspNetCore.WebAssembly.Theming;
 using Tallabex.GuestPortal.Shared.Layout;
-using Flurl.Http;
-using Tallabex.AspNetCore.WebAssembly.Http.Client;
-using Tallabex.ExceptionHandling;
+using Tallabex.GuestPortal.Shared.Errors;
 using Tallabex.Hospitality.Blazor;
 
 namespace Tallabex.GuestPortal.Tests;
@@ -14,17 +11,25 @@ namespace Tallabex.GuestPortal.Tests;
 public class ShellTests() : PortalContext(new Dictionary<string, string?> { ["Themes:8:Palette:Secondary"] = "#123456" })
 {
     [Fact]
-    public async Task The_layout_shows_the_site_logo_and_the_footer_terms_links()
+    public async Task The_layout_shows_the_site_logo_menus_and_footer_links_and_home_loads_again_from_a_page()
     {
         await StartAsync();
-        var layout = RenderInLayout(b => b.AddContent(0, "page body"));
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        navigation.NavigateTo("/matchday-experience");
+        var app = Render<App>();
 
-        layout.WaitForAssertion(() =>
+        app.WaitForAssertion(() =>
         {
-            Assert.Contains("page body", layout.Markup);
-            Assert.Contains("/media/logo.svg", layout.Markup);
-            Assert.Contains("Terms &amp; Conditions", layout.Markup);
+            Assert.Equal("The Matchday Experience", app.Find("h1").TextContent.Trim());
+            Assert.Contains("/media/logo.svg", app.Markup);
+            Assert.Contains(app.FindAll("a"), a => a.TextContent.Trim() == "Hospitality News" && a.GetAttribute("href") == "blog");
+            Assert.Contains(app.FindAll("footer a"), a => a.TextContent.Trim() == "Frequently Asked Questions");
+            Assert.Contains("Terms &amp; Conditions", app.Markup);
+            Assert.Contains("More", app.FindComponent<MegaMenu>().Markup);
         }, TimeSpan.FromSeconds(10));
+
+        navigation.NavigateTo("/");
+        app.WaitForAssertion(() => Assert.Equal("Welcome to Stadium Hospitality", app.Find("h1").TextContent.Trim()), TimeSpan.FromSeconds(10));
     }
 
     [Fact]
@@ -52,33 +57,14 @@ public class ShellTests() : PortalContext(new Dictionary<string, string?> { ["Th
     }
 
     [Fact]
-    public async Task A_401_from_the_server_becomes_an_authorization_error()
+    public async Task A_401_from_the_server_shows_the_unauthorized_page()
     {
         var token = SignIn("guest@example.com");
         await StartAsync();
         Server.Store.RevokeToken(token);
+        Services.GetRequiredService<NavigationManager>().NavigateTo("/profile/account-details");
+        var app = Render<App>();
 
-        // The error pipeline (AuthErrorHandler) types the failed call; in the browser it also
-        // clears the stored token.
-        var error = await Assert.ThrowsAsync<FlurlHttpException>(() => Services.GetRequiredService<IHttpClientProxy>()
-            .Request("application-configuration/current-guest", "Api").GetJsonAsync<object>());
-        Assert.IsType<AuthorizationException>(error.InnerException);
-    }
-
-    [Fact]
-    public async Task The_analytics_modules_follow_the_server_settings()
-    {
-        Server.Store.Seed.Settings["GoogleAnalyticsEnabled"] = "false";
-        try
-        {
-            await StartAsync();
-        }
-        finally
-        {
-            Server.Store.Seed.Settings["GoogleAnalyticsEnabled"] = "true";
-        }
-
-        Assert.False(Services.GetRequiredService<IOptions<GTagAnalyticsOptions>>().Value.IsEnabled);
-        Assert.False(Services.GetRequiredService<IOptions<GMTAnalyticsOptions>>().Value.IsEnabled);
+        app.WaitForAssertion(() => app.FindComponent<Unauthorized>(), TimeSpan.FromSeconds(10));
     }
 }

@@ -1,6 +1,6 @@
 namespace Tallabex.GuestPortal.Shared.Events;
 
-/// <summary>Published after the guest's messages changed, so the unread count is read again.</summary>
+/// <summary>Published after the guest read messages: the layout resets the unread count and the header reads it again.</summary>
 public class MessageRefreshed
 {
 }

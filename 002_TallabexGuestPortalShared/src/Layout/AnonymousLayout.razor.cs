@@ -50,6 +50,8 @@ namespace Tallabex.GuestPortal.Shared.Layout
 
             var hospitalitySite = await StateService.GetOrAddValue("HospitalitySiteDto", () => Http.Request("sites/hospitality", "cms").GetJsonAsync<HospitalitySiteDto>().Exceptional(Logger));
             ContentStore.SetSite(hospitalitySite);
+            var navigation = await StateService.GetOrAddValue("NavigationDto", () => Http.Request("sites/hospitality/navigation", "cms").GetJsonAsync<Cms.Dtos.NavigationDto>().Exceptional(Logger));
+            ContentStore.SetMenu(navigation ?? new Cms.Dtos.NavigationDto());
 
             await base.OnInitializedAsync();
         }
@@ -57,7 +59,6 @@ namespace Tallabex.GuestPortal.Shared.Layout
         protected override async Task OnParametersSetAsync()
         {
             await Task.Delay(100);
-            ContentStore.SetMenu(new Cms.Dtos.NavigationDto());
 
             await base.OnParametersSetAsync();
         }

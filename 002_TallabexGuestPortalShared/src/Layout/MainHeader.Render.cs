@@ -19,7 +19,7 @@ namespace Tallabex.GuestPortal.Shared.Layout
             });
             builder.AddAttribute(2, "onanimationend", EventCallback.Factory.Create(this, AffixAnimationEnd));
             builder.OpenElement(3, "div");
-            builder.AddAttribute(4, "class", "second-bar bg-appbar text-appbar");
+            builder.AddAttribute(4, "class", "second-bar bg-appbar text-appbar-text");
             RenderNavigation(builder);
             builder.CloseElement();
             builder.CloseElement();

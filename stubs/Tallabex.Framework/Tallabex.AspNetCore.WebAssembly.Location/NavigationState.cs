@@ -121,7 +121,9 @@ internal sealed class NavigationState : INavigationState, IDisposable
             set => state.NavigateTo(state.CurrentUrl.SetQueryParam(name, value, NullValueHandling.Remove).ToString());
         }
 
-        public IObservable<T?> ValueStream => state.Location.Select(Read).DistinctUntilChanged();
+        // Starts from the address in force: the location stream may not yet have seen the navigation under way.
+        public IObservable<T?> ValueStream => Observable.Defer(() => state.Location.Skip(1).StartWith(state.CurrentUrl))
+            .Select(Read).DistinctUntilChanged();
 
         private T? Read(Url url)
         {

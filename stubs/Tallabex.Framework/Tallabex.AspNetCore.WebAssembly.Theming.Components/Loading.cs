@@ -161,7 +161,10 @@ public class Wave : Spinner
     protected override int Parts => 5;
 }
 
-/// <summary>A backdrop over the page (or, Absolute, over the positioned parent) while Visible.</summary>
+/// <summary>
+/// A backdrop over the page (or, Absolute, over the positioned parent) while Visible. Its z-index is low (5)
+/// so that the panel it belongs to, a positioned sibling such as the search dialog's (z-10), lies above it.
+/// </summary>
 public class Overlay : ThemedComponent
 {
     private bool _locked;
@@ -194,7 +197,7 @@ public class Overlay : ThemedComponent
         }
         builder.OpenElement(0, "div");
         AddRootAttributes(builder, "overlay",
-            $"position: {(Absolute ? "absolute" : "fixed")}; inset: 0; z-index: {(Absolute ? 5 : 30)}; display: flex; align-items: center; justify-content: center; "
+            $"position: {(Absolute ? "absolute" : "fixed")}; inset: 0; z-index: 5; display: flex; align-items: center; justify-content: center; "
             + $"background: {(LightBackground ? "rgba(255,255,255,.6)" : "rgba(0,0,0,.5)")}");
         if (OnClick.HasDelegate)
         {

@@ -5,10 +5,11 @@ using Tallabex.AspNetCore.Components.Alerts;
 
 namespace Tallabex.AspNetCore.WebAssembly.Theming.Components;
 
-/// <summary>Shows the page's alerts.</summary>
+/// <summary>Shows the page's alerts; they are cleared when the location changes.</summary>
 public class PageAlert : BaseDomComponent
 {
     [Inject] private IAlertManager Manager { get; set; } = default!;
+    [Inject] private NavigationManager Navigation { get; set; } = default!;
 
     /// <summary>Shows the alerts added with this key; without one, the alerts added without a key.</summary>
     [Parameter] public string? Key { get; set; }
@@ -16,10 +17,13 @@ public class PageAlert : BaseDomComponent
     protected override void OnInitialized()
     {
         Manager.Alerts.Changed += Refresh;
+        Navigation.LocationChanged += ClearAlerts;
         base.OnInitialized();
     }
 
     private void Refresh() => _ = InvokeStateHasChanged();
+
+    private void ClearAlerts(object? sender, Microsoft.AspNetCore.Components.Routing.LocationChangedEventArgs e) => Manager.Alerts.Clear();
 
     private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<AlertMessage, object> InstanceKeys = new();
 
@@ -63,6 +67,7 @@ public class PageAlert : BaseDomComponent
     protected override void Dispose(bool disposing)
     {
         Manager.Alerts.Changed -= Refresh;
+        Navigation.LocationChanged -= ClearAlerts;
         base.Dispose(disposing);
     }
 }

@@ -42,6 +42,8 @@ public class PaymentTransportResult
 {
     public bool IsSucceed { get; set; }
     public string? TransactionCode { get; set; }
+    /// <summary>Where a hosted gateway page sends the browser when its step ends.</summary>
+    public string? RedirectUrl { get; set; }
 }
 
 public interface IOnlineClientPayment
@@ -68,10 +70,15 @@ internal sealed class OnlineClientPayment(
             return new PaymentTransportResult();
         }
 
-        return await http.Request("payment/gateway/transport", "Api")
+        var result = await http.Request("payment/gateway/transport", "Api")
             .AppendPathSegment(payment.TrackingNumber)
             .PostJsonAsync(payment, cancellationToken: cancellationToken)
             .ReceiveJson<PaymentTransportResult>() ?? new PaymentTransportResult();
+        if (payment.TransportFlow == TransportFlow.Client && result.RedirectUrl is not null)
+        {
+            navigation.NavigateTo(result.RedirectUrl, forceLoad: true);
+        }
+        return result;
     }
 
     public async Task VerifyAsync(string gatewayName, CancellationToken cancellationToken = default)

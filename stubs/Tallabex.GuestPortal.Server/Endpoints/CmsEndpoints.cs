@@ -3,6 +3,7 @@
 using System.Text.Json;
 using Tallabex.Cms;
 using Tallabex.Cms.Contents;
+using Tallabex.Cms.Dtos;
 using Tallabex.Cms.Models;
 using Tallabex.Cms.Pages;
 using Tallabex.Cms.Posts;
@@ -22,6 +23,8 @@ public class CmsSeed
     /// <summary>Slugs of pages only a signed-in guest may read; others get a "401" page.</summary>
     public List<string> MembersOnly { get; set; } = new();
     public int PostsPerPage { get; set; } = 4;
+    /// <summary>The site's menus: the slugs of the pages in each.</summary>
+    public Dictionary<string, string[]> Navigation { get; set; } = new();
 }
 
 public static class CmsEndpoints
@@ -55,6 +58,17 @@ public static class CmsEndpoints
             if (page is BlogPageDto blog)
                 return Answer(context, Archive(cms, blog, pagenum ?? 1, category));
             return Answer(context, page);
+        });
+
+        // Each menu's pages with their navigation titles, permalinks and images.
+        app.MapGet("/api/cms/sites/hospitality/navigation", (PortalStore store) =>
+        {
+            var cms = store.Seed.Cms;
+            var pages = cms.StandardPages.Concat<PageBaseDto>(cms.AboutPages).Concat(cms.HelpPages).Concat(cms.BlogPages).ToList();
+            PageListDto[] Menu(string name) => cms.Navigation.GetValueOrDefault(name, []).Select(slug => pages.Single(p => p.Slug == slug))
+                .Select(p => new PageListDto { Id = p.Id, Title = p.NavigationTitle ?? p.Title, Permalink = p.Permalink, ImageUrl = p.PrimaryImage.Media?.PublicUrl })
+                .ToArray();
+            return new NavigationDto { Main = Menu("main"), Abouts = Menu("abouts"), Faqs = Menu("faqs"), SubMenu = Menu("subMenu") };
         });
 
         app.MapGet("/api/cms/content/banner/{id:guid}", (Guid id, PortalStore store)

@@ -1,6 +1,6 @@
 // Stand-in for the portal's back end: the guest's inbox, message threads between the guest and the
 // venue (new message, reply, edit, delete, read), the unread count, and the hub's InboxChanged
-// event to the guest's clients after each change.
+// event to the guest's clients after each new, edited or deleted message.
 using Microsoft.AspNetCore.SignalR;
 using Tallabex.GuestPortal.Messages.Dtos;
 using Tallabex.GuestPortal.Messages.Validators;
@@ -188,7 +188,7 @@ public static class MessageEndpoints
             return InvitationEndpoints.Done(true);
         });
 
-        app.MapPost("/api/message/read-message", async (ReadMessageDto request, HttpContext context, PortalStore store, IHubContext<InboxHub> hub) =>
+        app.MapPost("/api/message/read-message", (ReadMessageDto request, HttpContext context, PortalStore store) =>
         {
             if (store.CurrentGuest(context) is not { } guest)
             {
@@ -201,7 +201,6 @@ public static class MessageEndpoints
                     message.IsNew = false;
                 }
             }
-            await InboxChanged(hub, guest.Id);
             return InvitationEndpoints.Done(true);
         });
     }

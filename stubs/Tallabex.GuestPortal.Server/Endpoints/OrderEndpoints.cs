@@ -1,15 +1,17 @@
-// Stand-in for the portal's back end: the guests' events and locations (stashes), the pre-order menu
-// built from them, saving, repeating and copying orders, allergens and accessibility, paying an order
-// from the drawdown balance or by card (through the card billing stand-in, see CardBilling) and the
-// order and menu downloads.
+// Stand-in for the portal's back end: the guests' events and locations (stashes), the guest's list of
+// them (My Events), the pre-order menu built from them, saving, repeating and copying orders, allergens
+// and accessibility, paying an order from the drawdown balance or by card (through the card billing
+// stand-in, see CardBilling) and the order and menu downloads.
 using System.Globalization;
 using System.Text;
 using System.Text.Json;
 using FluentValidation;
+using Tallabex.GuestPortal.Events.Dtos;
 using Tallabex.GuestPortal.Hospitality;
 using Tallabex.GuestPortal.Orders.Dtos;
 using Tallabex.Ordering.Events.Dtos;
 using Tallabex.Ordering.EventsStashes;
+using Tallabex.Ordering.EventsStashes.Dtos;
 using Tallabex.Ordering.Guests;
 using Tallabex.Ordering.Menus.Dtos;
 using Tallabex.Ordering.Stashes.Dtos;
@@ -28,6 +30,11 @@ public class OrderEvent
     public int DaysFromNow { get; set; }
 
     public EventDto Event { get; set; } = new();
+
+    /// <summary>The type of event (sale group) and the competition, as the event filter offers them.</summary>
+    public int SaleGroupId { get; set; }
+
+    public int? CompetitionId { get; set; }
 
     /// <summary>Packages, enhancements and retail products (by id) not offered at this event.</summary>
     public List<int> NotOffered { get; set; } = new();
@@ -135,6 +142,30 @@ public static class OrderEndpoints
     {
         app.MapGet("/api/profile/menu", GetMenu);
         app.MapGet("/api/hospitality/profile/menu", GetMenu);
+
+        // My Events: the guest's locations at events, by date.
+        app.MapGet("/api/hospitality/profile/my-events", (HttpContext context, PortalStore store) =>
+        {
+            if (store.CurrentGuest(context) is not { } guest)
+            {
+                return Results.Unauthorized();
+            }
+            lock (store.Gate)
+            {
+                var data = Data(store);
+                return Results.Ok(data.Bookings.Where(b => b.GuestId == guest.Id)
+                    .Select(b => (Event: Event(data, b.EventId), Location: Location(data, b.StashId)))
+                    .OrderBy(x => x.Event.Event.KickOffEventStart)
+                    .Select(x => new GuestEventDto
+                    {
+                        EventSlug = x.Event.Slug,
+                        PackageSlug = x.Location.PackageSlug,
+                        SaleGroupId = x.Event.SaleGroupId,
+                        Competition = store.Seed.EventFilter.Competitions.FirstOrDefault(c => c.Id == x.Event.CompetitionId),
+                        Location = new EventStashDto { EventId = x.Event.Event.Id, StashId = x.Location.Stash.Id, Name = x.Location.Stash.Name, StashType = x.Location.Stash.Type, Event = Clone(x.Event.Event), Stash = Clone(x.Location.Stash) },
+                    }).ToList());
+            }
+        });
 
         app.MapPost("/api/orders/save-order", (SaveOrderDto order, HttpContext context, PortalStore store) =>
             WithBooking(context, store, order.EventId, order.StashId, (guest, data, booking) =>
@@ -467,7 +498,7 @@ public static class OrderEndpoints
             placed.Dietary = order.DietaryOptions;
             var total = Total(data, placed, stored);
             string? trackingNumber = null;
-            trackingNumber = store.Billing.Start(guest.Id, total, () =>
+            trackingNumber = store.Billing.Start(() =>
             {
                 lock (store.Gate)
                 {

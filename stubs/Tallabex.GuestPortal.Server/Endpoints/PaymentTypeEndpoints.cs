@@ -156,7 +156,7 @@ public static class PaymentTypeEndpoints
             {
                 return AuthEndpoints.Error("The card can only be kept for an event of your locations.");
             }
-            var trackingNumber = store.Billing.Start(guest.Id, 0m, settlesAtGateway: true, settle: () =>
+            var trackingNumber = store.Billing.Start(returnUrl: returnUrl ?? "/", settle: () =>
             {
                 lock (store.Gate)
                 {
@@ -200,7 +200,7 @@ public static class PaymentTypeEndpoints
                 }
             }
             var amount = Math.Round((decimal)input.Amount!.Value, 2);
-            var trackingNumber = store.Billing.Start(guest.Id, amount, () =>
+            var trackingNumber = store.Billing.Start(() =>
             {
                 lock (store.Gate)
                 {

@@ -182,7 +182,7 @@ public static class ProfileEndpoints
             }
         });
 
-        // False when the current password is wrong or the new one breaks the password rules.
+        // Refused when the current password is wrong; false when the new one breaks the password rules.
         app.MapPost("/profile/change-password", (ChangePasswordDto input, HttpContext context, PortalStore store) =>
         {
             if (store.CurrentGuest(context) is not { } guest)
@@ -191,7 +191,11 @@ public static class ProfileEndpoints
             }
             lock (store.Gate)
             {
-                if (guest.Password != input.CurrentPassword || !new ChangePasswordDtoValidator().Validate(input).IsValid)
+                if (guest.Password != input.CurrentPassword)
+                {
+                    return AuthEndpoints.Error("The current password is incorrect.");
+                }
+                if (!new ChangePasswordDtoValidator().Validate(input).IsValid)
                 {
                     return Results.Ok(false);
                 }
@@ -332,7 +336,7 @@ public static class ProfileEndpoints
                 {
                     return AuthEndpoints.Error("Please select one of your cards.");
                 }
-                var trackingNumber = store.Billing.Start(guest.Id, (decimal)invoice.Amount, () =>
+                var trackingNumber = store.Billing.Start(() =>
                 {
                     lock (store.Gate)
                     {

@@ -421,6 +421,16 @@ public class OrderPage : ContentPage
                     Menu.Changed.Value = menuChanged;
                     return;
                 }
+
+                // The modal closes without cancelling only once the order is paid.
+                MessageBroker.Publish(new Tallabex.Analytics.OrderCompleted
+                {
+                    Id = $"{model.EventId}-{model.StashId}",
+                    Currency = await SettingProvider.GetOrNullAsync("CurrencySign"),
+                    TotalValue = model.TotalWithServiceChargeAmount,
+                    Tax = Menu.Basket.Sum(s => (decimal)s.Quantity * s.VatPrice),
+                    Items = Menu.Basket.Select(s => new Tallabex.Analytics.OrderItemAdded { ProductCode = s.ProductId.ToString(), Name = s.Name, Price = s.FinalPrice, Quantity = s.Quantity }).ToArray()
+                });
             }
             else
             {

@@ -304,6 +304,7 @@ public partial class InvitationPage : BasePage
     protected void EditModeInvitation(InvitationItemDto row)
     {
         row.InEditMode = true;
+        SelectedStatus = row.Status;
     }
 
     protected async Task ResendInvitation(InvitationItemDto row)
@@ -437,8 +438,7 @@ public partial class InvitationPage : BasePage
 
     protected void ChangeStatus(ChangeEventArgs e)
     {
-        // SelectedStatus is shared by all rows and set only when the select changes. Saving
-        // without changing the select sends whatever value it already holds.
+        // SelectedStatus starts from the row's status when its edit opens; the select changes it.
         SelectedStatus = e.Value.ToString().ConvertTo<GuestInvitationStatusTypeEnum>();
     }
 

@@ -1,4 +1,6 @@
 using Tallabex.AspNetCore.WebAssembly.RealTimeNotifier.Extensions;
+using Reactive.Bindings.Notifiers;
+using Tallabex.GuestPortal.Shared.Events;
 using Tallabex.GuestPortal.Shared.Hubs;
 using Tallabex.GuestPortal.Shared.Stores;
 
@@ -6,7 +8,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Profile.Messages;
 
 /// <summary>
 /// The envelope in the header with the guest's number of unread messages, loaded from the server
-/// at start and again whenever the hub reports a change of the inbox.
+/// at start and again whenever the hub reports a change of the inbox or the guest's messages are read.
 /// </summary>
 public sealed class MessageIcon : BaseComponent
 {
@@ -14,10 +16,13 @@ public sealed class MessageIcon : BaseComponent
 
     [Inject] private MainHub Hub { get; set; } = default!;
 
+    [Inject] private IMessageBroker MessageBroker { get; set; } = default!;
+
     protected override async Task OnInitAsync()
     {
         AppStore.UnreadMessagesCount.Subscribe(_ => InvokeStateHasChanged()).DisposeWith(this);
         Hub.Connection?.On<HubEvent>("InboxChanged").SubscribeAsync(_ => LoadAsync()).DisposeWith(this);
+        MessageBroker.Subscribe<MessageRefreshed>(_ => InvokeAsync(LoadAsync)).DisposeWith(this);
         await LoadAsync();
         await base.OnInitAsync();
     }

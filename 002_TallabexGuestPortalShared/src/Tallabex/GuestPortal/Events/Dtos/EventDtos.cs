@@ -1,4 +1,5 @@
 using Tallabex.Ordering.Events;
+using Tallabex.Ordering.EventsStashes.Dtos;
 
 namespace Tallabex.GuestPortal.Events.Dtos;
 
@@ -43,6 +44,22 @@ public record EventCompetitionFilterItemDto
     public int SaleGroupId { get; set; }
 
     public EventCompetitionGenderEnum Gender { get; set; }
+}
+
+/// <summary>A guest's location at an event (My Events): the slugs of its order and invitation pages, and what the event filter matches.</summary>
+public class GuestEventDto
+{
+    public string? EventSlug { get; set; }
+
+    public string? PackageSlug { get; set; }
+
+    /// <summary>The type of event (sale group).</summary>
+    public int SaleGroupId { get; set; }
+
+    /// <summary>The event's competition; none for an event without sport.</summary>
+    public EventCompetitionFilterItemDto? Competition { get; set; }
+
+    public EventStashDto Location { get; set; } = new();
 }
 
 /// <summary>A ticket (seat) of the guest's location at an event.</summary>
