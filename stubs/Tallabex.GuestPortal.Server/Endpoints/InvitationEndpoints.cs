@@ -6,8 +6,8 @@ using FluentValidation;
 using Tallabex.Cms.Posts;
 using Tallabex.GuestPortal.Events.Dtos;
 using Tallabex.GuestPortal.Invitations.Dtos;
-using Tallabex.GuestPortal.Invitations.Validators;
 using Tallabex.GuestPortal.Orders.Dtos;
+using Tallabex.GuestPortal.Shared.Models;
 using Tallabex.Ordering.EventsStashes;
 using Tallabex.Ordering.EventsStashes.Dtos;
 using Tallabex.Ordering.Guests;
@@ -126,7 +126,7 @@ public static class InvitationEndpoints
                     return Done(true);
                 }
 
-                var validation = new SendInvitationDtoValidator().Validate(request);
+                var validation = new SendInvitationModelValidator().Validate(new SendInvitationModel { FullName = request.FullName!, Email = request.Email! });
                 if (!validation.IsValid)
                 {
                     return Refused(validation.Errors[0].ErrorMessage);
