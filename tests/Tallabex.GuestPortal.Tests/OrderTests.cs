@@ -126,8 +126,11 @@ public class OrderTests() : PortalContext()
         var page = RenderPage();
         Open(page, "Allergens / Dietary Requirements");
         Click(page, "Add Guest");
-        page.WaitForAssertion(() => page.Find("input[aria-label='Full name']").Input("Jamie Lee"), Wait);
         Pick(page, "Allergens", "Peanuts");
+        page.WaitForAssertion(() => page.FindAll("form").Last().Submit(), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Full name is required.", page.Find(".dialog").TextContent), Wait);
+        Assert.Empty(Placed("guest@example.com", 101)?.Dietary ?? []);
+        page.WaitForAssertion(() => page.Find("input[aria-label='Full name']").Input("Jamie Lee"), Wait);
         Pick(page, "Dietary Requirements", "Other");
         page.WaitForAssertion(() => page.Find(".dialog textarea").Input("No coriander"), Wait);
         page.WaitForAssertion(() => page.FindAll("form").Last().Submit(), Wait);
