@@ -39,7 +39,7 @@ namespace Tallabex.GuestPortal.Shared.Components
 
         private List<BreadcrumbItem> BreadcrumbItems { get; set; } = new();
 
-        public IPageToolbarManager PageToolbarManager { get; set; }
+        [Inject] public IPageToolbarManager PageToolbarManager { get; set; }
 
         [Inject] private IOptions<PageHeaderOptions> Options { get; set; }
 
