@@ -92,7 +92,6 @@ public class TablePaginator : Paginator
 
 		// Goes to the first page of the new window: window 2 of width 5 opens page index 5.
 		await GoToPage((CurrentVisiblePage * VisibleCount) - VisibleCount);
-		await PageChanged.InvokeAsync();
 	}
 
 	private async Task PreviousIndex()
@@ -104,7 +103,6 @@ public class TablePaginator : Paginator
 			// Goes to the last page of the earlier window: back to window 1 of width 5 opens page
 			// index 4.
 			await GoToPage((CurrentVisiblePage * VisibleCount) - 1);
-			await PageChanged.InvokeAsync();
 		}
 	}
 
