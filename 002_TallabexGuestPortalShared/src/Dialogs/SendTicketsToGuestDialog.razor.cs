@@ -64,8 +64,9 @@ public class SendTicketsToGuestDialog : BaseDialogView
 
             if (provideGuestSeats.StatusCode == (int)HttpStatusCode.NotFound)
             {
-                // ticketsToRender stays null here, so the loading indicator keeps its initializing
-                // state instead of showing "No tickets have been found".
+                // An empty list lets the grid show "No tickets have been found" instead of
+                // initializing forever.
+                ticketsToRender = new List<EventTicketSeatsDto>();
                 return;
             }
 
