@@ -159,7 +159,9 @@ namespace Tallabex.GuestPortal.Shared.Helpers
             var baseUri = new Uri(_navigation.BaseUri);
             Uri.TryCreate(link, UriKind.RelativeOrAbsolute, out var parsedUri);
 
-            return parsedUri != null && parsedUri.IsAbsoluteUri && (parsedUri.Scheme != baseUri.Scheme || parsedUri.Host != baseUri.Host);
+            var isSiteRelative = link != null && link.StartsWith("/") && !link.StartsWith("//");
+
+            return !isSiteRelative && parsedUri != null && parsedUri.IsAbsoluteUri && (parsedUri.Scheme != baseUri.Scheme || parsedUri.Host != baseUri.Host);
         }
     }
 }
