@@ -192,12 +192,12 @@ namespace Tallabex.GuestPortal.Shared.Layout
                 // A type is wrapped in a fragment that opens that component.
                 if (item.Component.IsT1)
                 {
+                    var itemSequence = sequence++;
                     ToolbarItemRenders.Add(builder =>
                     {
-                        // The sequence counter is captured and increments every time the fragment
-                        // renders, so the numbers keep growing across re-renders instead of
-                        // staying fixed per item.
-                        builder.OpenComponent(sequence++, item.Component.AsT1);
+                        // The sequence number is taken once per item, so it stays fixed across
+                        // re-renders.
+                        builder.OpenComponent(itemSequence, item.Component.AsT1);
                         builder.CloseComponent();
                     });
                 }
