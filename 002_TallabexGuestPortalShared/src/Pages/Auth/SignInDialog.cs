@@ -91,8 +91,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Auth
 
                 // The terms check runs before the first-login check, so a guest who needs both is
                 // sent to accept-terms first. Either branch navigates away before cancelling the
-                // dialog. Execution then falls through to CloseAsync on line 91, which runs even
-                // after a cancel.
+                // dialog. CloseAsync runs only when neither branch applies.
                 if (!result.HasAgreedToTermsAndConditions)
                 {
                     Navigation.NavigateTo("accept-terms");
@@ -103,8 +102,10 @@ namespace Tallabex.GuestPortal.Shared.Pages.Auth
                     Navigation.NavigateTo("set-password");
                     await Dialog.CancelAsync();
                 }
-
-                await Dialog.CloseAsync();
+                else
+                {
+                    await Dialog.CloseAsync();
+                }
 
                 // Dialog options with no closing callbacks mean nothing else will clear the busy
                 // state after CloseAsync, so it is cleared here. When either callback is set,
