@@ -24,8 +24,8 @@ public partial class AccessibilityView
 	{
 		await GetAccessibility();
 
-		// Dto must be set by GetAccessibility first; if that call failed, Dto is null and this
-		// line throws.
+		// Dto must be set by GetAccessibility first; if that call failed, an empty model is used.
+		Dto ??= new AccessibilityDto();
 		_editContext = new EditContext(Dto);
 
 		originalComment = Dto.Comment;
