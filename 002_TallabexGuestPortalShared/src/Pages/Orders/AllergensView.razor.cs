@@ -163,10 +163,19 @@ public class AllergensView : BaseView
         if (!result.Cancelled)
         {
             var dialog = result.Data.As<FoodDietaryDto>();
-            // The entry is added locally before the server call. If the post throws, the entry
-            // stays in the list and SetState is not reached.
+            // The entry is added locally before the server call. If the post fails, the entry
+            // is removed again and SetState is not reached.
             Menu.SelectedDietaryOptions.Add(dialog);
-            await SaveDietary(dialog.DietaryOptions, dialog.PersonName, dialog.InvitationId);
+            try
+            {
+                await SaveDietary(dialog.DietaryOptions, dialog.PersonName, dialog.InvitationId);
+            }
+            catch (FlurlHttpException)
+            {
+                Menu.SelectedDietaryOptions.Remove(dialog);
+                await NotificationService.Warn("The guest could not be saved. Please try again.");
+                return;
+            }
             Menu.SetState(save: true);
         }
     }
