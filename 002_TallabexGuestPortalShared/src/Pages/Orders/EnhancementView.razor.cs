@@ -326,9 +326,9 @@ public class EnhancementView : BaseView
             builder.AddContent(52, (string)Currency.Create(CurrencySign, item.GetPrice(Menu)));
             builder.CloseElement();
 
-            // A null quantity compares as false, so items not in the basket get Add. Items with
-            // any modifier group always get Add rather than the stepper.
-            if (quantity > 0 && item.ModifierGroups.Count == 0)
+            // A null quantity compares as false, so items not in the basket get Add. Items in
+            // the basket get the stepper.
+            if (quantity > 0)
             {
                 builder.OpenElement(53, "div");
                 builder.AddAttribute(54, "class", "flex items-center w-full justify-center gap-1");
