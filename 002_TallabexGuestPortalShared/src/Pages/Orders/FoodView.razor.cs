@@ -170,6 +170,8 @@ public partial class FoodView : BaseView
         // Once the order has expired, the dialog is read-only. It gets a temporary item that is
         // never added to the basket.
         bool disabled = Menu.FoodOrderExpired;
+        BasketItemModel? previousItem = null;
+        bool addedOnOpen = false;
 
         if (basket is null)
         {
@@ -184,7 +186,9 @@ public partial class FoodView : BaseView
             {
                 // The basket is lookup-keyed by product and supplier. Opening the dialog for an
                 // unordered package adds it first, so course choices have an item to attach to.
+                previousItem = Menu.Basket.FirstOrDefault(i => i.Type == package.Type);
                 await AddPackageAsync(package);
+                addedOnOpen = true;
                 basket = Menu.Basket.FirstOrDefault(w =>
                     w.ProductId == package.Id &&
                     w.SupplierId == package.SupplierId
@@ -219,9 +223,24 @@ public partial class FoodView : BaseView
         {
             if (result.Cancelled)
             {
-                // Cancelling without picking any course undoes the add made on opening and clears
-                // the matching selection.
-                if (basket.SelectedCourseItems.Count == 0)
+                // Cancelling without picking any course undoes the add made on opening, restoring
+                // the earlier choice of that type or clearing the matching selection.
+                if (addedOnOpen && basket.SelectedCourseItems.Count == 0 && previousItem is not null)
+                {
+                    Menu.ReplaceOrAddItem(basket, previousItem);
+                    var previousPackage = Menu.FilteredFoodMenuOptions()
+                        .Concat(Menu.FilteredKidsFoodMenuOptions())
+                        .FirstOrDefault(p => p.Id == previousItem.ProductId && p.SupplierId == previousItem.SupplierId);
+                    if (previousPackage is not null && previousPackage.Type == SuitePackageTypeEnum.Food)
+                    {
+                        Menu.SelectFoodPackage(previousPackage);
+                    }
+                    if (previousPackage is not null && previousPackage.Type == SuitePackageTypeEnum.KidsFood)
+                    {
+                        Menu.SelectKidsFoodPackage(previousPackage);
+                    }
+                }
+                else if (addedOnOpen && basket.SelectedCourseItems.Count == 0)
                 {
                     Menu.RemoveItem(basket);
 
