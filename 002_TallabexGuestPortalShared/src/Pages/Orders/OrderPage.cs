@@ -212,7 +212,7 @@ public class OrderPage : ContentPage
         }
 
         // This runs only after LoadAsync. If the store failed to initialise, Menu is null here.
-        Menu.Changed.Subscribe(_ => InvokeStateHasChanged()).DisposeWith(this);
+        Menu?.Changed.Subscribe(_ => InvokeStateHasChanged()).DisposeWith(this);
 
         // A MenuRefresh broadcast reloads the whole store. That replaces Menu with a freshly
         // initialised store marked unchanged, so any unsaved edits are lost.
@@ -458,11 +458,11 @@ public class OrderPage : ContentPage
                 message: BaseDomComponent.Html(
                     @"<h3>Thank you for your update.</h3>
                             <p class=""mt-4"">A confirmation email will be sent to you shortly.<p>"),
-                cancelText: "Return To Home",
-                confirmationText: "Update Order");
+                cancelText: "Update Order",
+                confirmationText: "Return To Home");
 
-            // The Update Order button, which returns true, navigates away, while Return To Home
-            // just closes the dialog. The labels appear swapped relative to what each button does.
+            // The Return To Home button, which returns true, navigates away, while Update Order
+            // just closes the dialog.
             if (continueConfirmation is true)
             {
                 if (Navigation.CurrentUrl.PathSegments.Contains("profile"))
