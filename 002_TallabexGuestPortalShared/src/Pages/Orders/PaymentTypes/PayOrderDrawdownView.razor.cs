@@ -39,12 +39,12 @@ public class PayOrderDrawdownView : BaseView
 
 
     /// <summary>
-    /// Funds are enough when the available total is at least TotalAmount, so an equal amount
+    /// Funds are enough when the available total is at least TotalWithServiceChargeAmount, so an equal amount
     /// passes: 25.00 available covers a 25.00 order.
     /// </summary>
     private bool CanPay()
     {
-        return ContentStore.CurrentGuest.Value.GetAvailableTotal() >= Order.TotalAmount;
+        return ContentStore.CurrentGuest.Value.GetAvailableTotal() >= Order.TotalWithServiceChargeAmount;
     }
 
     private async Task OnSubmit()
@@ -56,10 +56,14 @@ public class PayOrderDrawdownView : BaseView
             if (!CanPay()) return;
 
 
-            // The response body is discarded. Only a thrown exception keeps the dialog open.
-            _ = await Http.Request("orders/pay-drawdown-order", "Api")
+            // The dialog closes only when the returned OperationResult reports the payment as made.
+            var result = await Http.Request("orders/pay-drawdown-order", "Api")
                 .PostJsonAsync(Order)
                 .ReceiveJson<OperationResult<bool>>();
+            if (result?.Data != true)
+            {
+                throw new InvalidOperationException("The order could not be paid.");
+            }
 
             await Dialog.CloseAsync();
         }
