@@ -49,8 +49,8 @@ namespace Tallabex.GuestPortal.Shared.Pages.Orders.PaymentTypes
             builder.AddAttribute(18, "onchange", EventCallback.Factory.CreateBinder<int?>(this, __value => 
 Menu.PaymentNumberId.Value = __value, Menu.PaymentNumberId.Value, null));
             builder.SetUpdatesAttributeName("value");
-            // The placeholder appears only when the list is empty. Its empty value binds to null.
-            if (Menu.PaymentNumbers.Count == 0)
+            // The placeholder appears when the list is empty or no id is selected. Its empty value binds to null.
+            if (Menu.PaymentNumbers.Count == 0 || Menu.PaymentNumberId.Value == null)
             {
                 builder.OpenElement(19, "option");
                 builder.AddAttribute(20, "selected", true);
