@@ -77,8 +77,11 @@ public class PayInvoiceDrawdownView : BaseView
                 .PostJsonAsync(new PayInvoiceByDrawdownDto(Invoice.Id))
                 .ReceiveJson<OperationResult<bool>>();
 
-            // The dialog closes once the request completes. The returned OperationResult is not
-            // inspected.
+            // The dialog closes only when the returned OperationResult reports the payment as made.
+            if (result?.Data != true)
+            {
+                throw new InvalidOperationException("The invoice could not be paid.");
+            }
             await Dialog.CloseAsync();
         }
         catch (Exception exception)
