@@ -87,6 +87,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Profile.PaymentTypes.CreditCards
         private void StashSelected(int? stashId)
         {
             Input.StashId = stashId;
+            foreach (var stash in Stashes) stash.Selected = stash.Value.ConvertTo<int>() == stashId;
             // The event list is rebuilt on every location change, so options from the previous
             // location never remain.
             Events.Clear();
