@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Extensions.Collections.Generic;
 using System.Linq;
+using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
@@ -83,6 +84,7 @@ public class PreorderStore : DisposableObject, IMenu
         _settingProvider = settingProvider;
 
         _basket = new ReactiveCollection<BasketItemModel>().DisposeWith(this);
+        Basket = _basket.ToReadOnlyReactiveCollection(scheduler: ImmediateScheduler.Instance).DisposeWith(this);
 
         FoodMenuOptionId = new ReactivePropertySlim<int?>(mode: ReactivePropertyMode.Default).DisposeWith(this);
         DrinkMenuOptionId = new ReactivePropertySlim<int?>(mode: ReactivePropertyMode.Default).DisposeWith(this);
@@ -116,7 +118,7 @@ public class PreorderStore : DisposableObject, IMenu
 
     public ReactivePropertySlim<bool> Changed { get; }
 
-    public ReadOnlyReactiveCollection<BasketItemModel> Basket => _basket.ToReadOnlyReactiveCollection();
+    public ReadOnlyReactiveCollection<BasketItemModel> Basket { get; }
 
     public IReadOnlyReactiveProperty<double> BasketCount { get; }
 
