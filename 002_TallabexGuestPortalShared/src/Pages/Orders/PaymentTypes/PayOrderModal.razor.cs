@@ -76,7 +76,7 @@ public class PayOrderModal : BaseDialogView
 
         // A prepaid balance below the order total blocks the own-method route.
         if (guest.SubPaymentTypeId == GuestSubPaymentTypeEnum.GuestCustomizedPaymentType
-            && guest.GetAvailableTotal() < Order.TotalAmount)
+            && guest.GetAvailableTotal() < Order.TotalWithServiceChargeAmount)
         {
             UserPaymentTypeIsDisabled = true;
         }
