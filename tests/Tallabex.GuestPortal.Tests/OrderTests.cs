@@ -85,6 +85,11 @@ public class OrderTests() : PortalContext()
     {
         await StartAs("suite@example.com", 101);
         var page = RenderPage();
+        // Closing a menu's course dialog without a dish keeps the menu chosen before it.
+        Choose(page, "Grazing Boards");
+        Choose(page, "Matchday Three Course Menu");
+        page.WaitForAssertion(() => page.Find(".dialog-overlay").Click(), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Grazing Boards", Summary(page)), Wait);
         Choose(page, "Matchday Three Course Menu");
         Pick(page, "Starter", "Leek and potato soup");
         Pick(page, "Main", "Roast sirloin of beef");
@@ -95,6 +100,8 @@ public class OrderTests() : PortalContext()
         Open(page, "Food Enhancements");
         page.WaitForAssertion(() => page.FindAll("button[role=tab]").First(t => t.TextContent.Trim() == "Hot food").Click(), Wait);
         page.WaitForAssertion(() => page.FindAll("div[id]").Last(d => d.TextContent.Contains("Half-time Pies")).QuerySelector("button")!.Click(), Wait);
+        // A basketed item with modifiers gets the stepper and the button that edits its modifiers.
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll(".fa-pen")), Wait);
         page.WaitForAssertion(() => SummaryLine(page, "Half-time Pies").QuerySelectorAll("button").First().Click(), Wait);
         Pick(page, "Filling", "Chicken and leek");
         Pick(page, "Extras", "Gravy");
@@ -110,6 +117,9 @@ public class OrderTests() : PortalContext()
         Assert.Equal([1, 3, 4, 8], saved.SelectedFoodMenuOptionItems.Select(i => i.Id).Order());
         var pie = Assert.Single(saved.Basket);
         Assert.Equal([2, 5], pie.Modifiers.Where(m => m.Selected).Select(m => m.Id));
+        var navigation = Services.GetRequiredService<NavigationManager>();
+        Click(page, "Return To Home");
+        page.WaitForAssertion(() => Assert.Equal(navigation.BaseUri, navigation.Uri), Wait);
 
         var reloaded = RenderPage();
         reloaded.WaitForAssertion(() => Assert.Contains("Warm bread rolls, Leek and potato soup, Roast sirloin of beef, Lemon tart", Summary(reloaded)), Wait);
@@ -229,7 +239,7 @@ public class OrderTests() : PortalContext()
         Assert.Equal(("101-201", 650m, 2), (completed.Single().Id, completed.Single().TotalValue, completed.Single().Items.Length));
 
         // The page shows the paid order; a new enhancement is paid on its own.
-        Click(page, "Return To Home");
+        Click(page, "Update Order");
         page.WaitForAssertion(() => Assert.Contains("Total Paid", page.Markup), Wait);
         Open(page, "Beverage Enhancements");
         page.WaitForAssertion(() => page.FindAll("div[id]").Last(d => d.TextContent.Contains("Bottle of Champagne")).QuerySelector("button")!.Click(), Wait);
@@ -244,6 +254,23 @@ public class OrderTests() : PortalContext()
         page.WaitForAssertion(() => Assert.Contains("The account does not have sufficient funds to pay the order.", page.Markup), Wait);
         Assert.Equal(50, guest.Account.CurrentBalance);
         Assert.Equal(2, placed.Invoice.Items.Count);
+    }
+
+    [Fact]
+    public async Task The_drawdown_route_is_closed_when_the_balance_covers_the_order_but_not_its_service_charge()
+    {
+        Guest("guest@example.com").Account.CurrentBalance = 700;
+        await StartAs("guest@example.com", 101);
+        var page = RenderPage();
+        Choose(page, "Grazing Boards");
+        Open(page, "Beverage Packages");
+        Choose(page, "Soft Drinks Package");
+        page.WaitForAssertion(() => page.Find("#ServingCharge").Click(), Wait);
+        page.WaitForAssertion(() => page.FindAll("li[role=option]").First(o => o.TextContent.Trim().StartsWith("10")).Click(), Wait);
+        Click(page, "Pay Order");
+
+        page.WaitForAssertion(() => Assert.Contains("£715.00", page.Find(".dialog").TextContent), Wait);
+        Assert.Contains("The account does not have sufficient funds", page.Find(".dialog").TextContent);
     }
 
     [Fact]
