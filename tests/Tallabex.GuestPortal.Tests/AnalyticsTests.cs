@@ -12,7 +12,7 @@ using Tallabex.Modularity;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Job 4: the analytics modules as AnalyticsModule registers them, driven by the tracker.</summary>
+/// <summary>The analytics modules as AnalyticsModule registers them, driven by the tracker.</summary>
 public class AnalyticsTests : BunitContext
 {
     private sealed class HostEnvironment : IWebAssemblyHostEnvironment

@@ -6,7 +6,7 @@ using Tallabex.GuestPortal.Shared.Pages.TermsAndConditions;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 8-10: sign in and out, forgotten and reset passwords, terms and first password.</summary>
+/// <summary>Sign in and out, forgotten and reset passwords, terms and first password.</summary>
 public class AuthTests : PortalContext
 {
     public AuthTests() : base()

@@ -6,7 +6,7 @@ using Tallabex.GuestPortal.Shared.Pages.Blog;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Job 5: the CMS pages and blocks, loaded through ContentLoader from the stand-in server's site.</summary>
+/// <summary>The CMS pages and blocks, loaded through ContentLoader from the stand-in server's site.</summary>
 public class CmsTests : PortalContext
 {
     public CmsTests() : base()

@@ -2,7 +2,7 @@ using Tallabex.GuestPortal.Shared.Pages;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Job 6: the contact form, against the stand-in server.</summary>
+/// <summary>The contact form, against the stand-in server.</summary>
 public class ContactTests() : PortalContext()
 {
     [Fact]

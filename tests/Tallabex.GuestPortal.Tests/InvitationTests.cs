@@ -9,7 +9,7 @@ using Tallabex.Ordering.Guests;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 21 and 22: the guest invitations page, sending tickets, and the invited guest's answer by the public link.</summary>
+/// <summary>The guest invitations page, sending tickets, and the invited guest's answer by the public link.</summary>
 public class InvitationTests() : PortalContext()
 {
     private List<GuestInvitation> Invitations => Server.Store.Seed.Invitations.Invitations;

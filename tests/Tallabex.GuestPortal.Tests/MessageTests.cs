@@ -13,7 +13,7 @@ using Tallabex.GuestPortal.Shared.Stores;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 23 and 24: the guest's messages with the header's unread count, and My Events narrowed through the event filter dialog and the app store.</summary>
+/// <summary>The guest's messages with the header's unread count, and My Events narrowed through the event filter dialog and the app store.</summary>
 public class MessageTests() : PortalContext()
 {
     private List<StoredMessage> Messages => Server.Store.Seed.Messages;

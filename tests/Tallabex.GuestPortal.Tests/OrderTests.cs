@@ -22,7 +22,7 @@ using Tallabex.Ordering.SuiteOrders.Dtos;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 16-20: the pre-order page, allergens and accessibility, repeating and copying an order, paying it, and the payment result pages.</summary>
+/// <summary>The pre-order page, allergens and accessibility, repeating and copying an order, paying it, and the payment result pages.</summary>
 public class OrderTests() : PortalContext()
 {
     private const string Riverside = "tallabex-v-riverside";

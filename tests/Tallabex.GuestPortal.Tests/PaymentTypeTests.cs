@@ -10,7 +10,7 @@ using Tallabex.Ordering.Payment;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Job 15: the payment type page's view for the guest's payment type, cards, top-up and purchase orders.</summary>
+/// <summary>The payment type page's view for the guest's payment type, cards, top-up and purchase orders.</summary>
 public class PaymentTypeTests() : PortalContext()
 {
     private List<CardRecord> Cards(int guestId) => Server.Store.Seed.Profile.Cards.Where(c => c.GuestId == guestId).ToList();

@@ -11,7 +11,7 @@ using Tallabex.GuestPortal.Shared.Pages.Profile.Invoices;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 11-14: account details, change of password, purchase history and invoices, against the stand-in server.</summary>
+/// <summary>Account details, change of password, purchase history and invoices, against the stand-in server.</summary>
 public class ProfileTests() : PortalContext()
 {
     private InvoiceRecord Invoice(int id) => Server.Store.Seed.Profile.Invoices.Single(i => i.Id == id);

@@ -5,7 +5,7 @@ using Tallabex.GuestPortal.Shared.Pages.Search;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Job 7: the search page and the header's search dialog, against the stand-in server's index.</summary>
+/// <summary>The search page and the header's search dialog, against the stand-in server's index.</summary>
 public class SearchTests() : PortalContext()
 {
     [Fact]

@@ -7,7 +7,7 @@ using Tallabex.Hospitality.Blazor;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Jobs 1-4: the layout, the theme, the error pages and the analytics settings, against the stand-in server.</summary>
+/// <summary>The layout, the theme, the error pages and the analytics settings, against the stand-in server.</summary>
 public class ShellTests() : PortalContext(new Dictionary<string, string?> { ["Themes:8:Palette:Secondary"] = "#123456" })
 {
     [Fact]

@@ -9,7 +9,7 @@ using Tallabex.GuestPortal.Shared.Stores;
 
 namespace Tallabex.GuestPortal.Tests;
 
-/// <summary>Issue 3: the start runs every module, so SharedModule's services and mappings are there.</summary>
+/// <summary>The start runs every module, so SharedModule's services and mappings are there.</summary>
 public class StartupTests() : PortalContext()
 {
     [Fact]
