@@ -50,8 +50,7 @@ public class InvitationConfirmation : BasePage
                 Title = "Confirm invitation",
                 Slug = Navigation.CurrentUrl.Path
             });
-            var logo = await SettingProvider.GetOrNullAsync("GPLoginLogo");
-            Logo = logo;
+            Logo = await SettingProvider.GetOrNullAsync("GPLoginLogo");
             // The id must parse as a Guid, and Type must be present and a defined status value.
             // Otherwise the exception is caught below and shown as an alert. Invitation then stays
             // null, so the loading indicator keeps showing.
@@ -63,10 +62,9 @@ public class InvitationConfirmation : BasePage
             InvitationStatus = (Ordering.Guests.GuestInvitationStatusTypeEnum)Type.Value;
             // The invitation is loaded through StateService under the key "Invitations". The
             // factory sends a GET to invitations/guid with the parsed guid as a query parameter.
-            var item = await StateService.GetOrAddValue("Invitations", () => Http.Request("invitations/guid", "Api")
+            Invitation = await StateService.GetOrAddValue("Invitations", () => Http.Request("invitations/guid", "Api")
                 .SetQueryParams(new { guid = guidId }, NullValueHandling.Remove)
                 .GetJsonAsync<InvitationItemDto>());
-            Invitation = item;
             // A null response is treated as not found and reported through the same alert path.
             if (Invitation == null)
             {

@@ -26,13 +26,11 @@ public sealed class BannerContent : BaseComponent
 
         // Results are cached under the lowercase id string, so requests for the same id share one
         // entry. The HTTP request runs only when the factory is invoked.
-        var contentModel = await StateService.GetOrAddValue(Model.Id.ToString().ToLowerInvariant(),
+        Content = await StateService.GetOrAddValue(Model.Id.ToString().ToLowerInvariant(),
             async () => await Http
                 .Request("content/banner", "cms")
                 .AppendPathSegment(Model.Id)
                 .GetJsonAsync<BannerContentDto>());
-
-        Content = contentModel;
 
         await base.OnInitializedAsync();
     }

@@ -55,12 +55,10 @@ public partial class AccessibilityView
 	{
 		try
 		{
-			AccessibilityDto dto = await Http.Request("accessibility", "hospitality")
+			Dto = await Http.Request("accessibility", "hospitality")
 				.SetQueryParam("eventId", Menu.Event.Id)
 				.SetQueryParam("stashId", Menu.Stash.Id)
 				.GetJsonAsync<AccessibilityDto>();
-
-			Dto = dto;
 		}
 		catch (Exception ex)
 		{

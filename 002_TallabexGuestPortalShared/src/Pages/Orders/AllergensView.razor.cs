@@ -44,8 +44,7 @@ public class AllergensView : BaseView
 
     protected override async Task OnInitializedAsync()
     {
-        var enable = await SettingProvider.IsTrueAsync("EnableAlwaysAllergens");
-        EnableAlwaysAllergens = enable;
+        EnableAlwaysAllergens = await SettingProvider.IsTrueAsync("EnableAlwaysAllergens");
 
         // Re-render on TimerExpired so the locked state, which depends on EnhancementOrderExpired,
         // shows without user action.

@@ -39,8 +39,7 @@ public partial class OrderSummaryView : BaseView
 
     protected override async Task OnInitializedAsync()
     {
-        var customBeverageQuantity = await SettingProvider.GetAsync("CustomBeverageQuantity", false);
-        AllowBeverageQuantity = customBeverageQuantity;
+        AllowBeverageQuantity = await SettingProvider.GetAsync("CustomBeverageQuantity", false);
 
         PayNowIsEnabled = await SettingProvider.IsTrueAsync("PayNowForPreorders");
 
@@ -62,11 +61,9 @@ public partial class OrderSummaryView : BaseView
             .Subscribe(_ => InvokeStateHasChanged())
             .DisposeWith(this);
 
-        var hideSuitesServingTime = await SettingProvider.GetAsync("HideSuitesServingTime", false);
-        HideSuitesServingTime = hideSuitesServingTime;
+        HideSuitesServingTime = await SettingProvider.GetAsync("HideSuitesServingTime", false);
 
-        var hideLoungesServingTime = await SettingProvider.GetAsync("HideLoungesServingTime", false);
-        HideLoungesServingTime = hideLoungesServingTime;
+        HideLoungesServingTime = await SettingProvider.GetAsync("HideLoungesServingTime", false);
         
         await base.OnInitializedAsync();
     }

@@ -121,8 +121,7 @@ public partial class MyAccountPage : ContentPage<AccountPageDto>
         {
             await SplitPhoneNumber();
         }
-        var hideGuestCurrentBalance = await SettingProvider.GetAsync("HideGuestCurrentBalance", false);
-        HideGuestCurrentBalance = hideGuestCurrentBalance;
+        HideGuestCurrentBalance = await SettingProvider.GetAsync("HideGuestCurrentBalance", false);
 
         // The guest is refreshed so the credit balance reads current data from
         // ContentStore.CurrentGuest.

@@ -66,8 +66,7 @@ public class PayOrderModal : BaseDialogView
         // lowercased at render for the svg class, so it must not be null by then.
         var paymentProvider = await SettingProvider.GetAsync<short>("TransactionPaymentProvider");
         Provider = PaymentProviderParser.GetGatewayName(paymentProvider);
-        var currencySign = await SettingProvider.GetOrNullAsync("CurrencySign");
-        CurrencySign = currencySign;
+        CurrencySign = await SettingProvider.GetOrNullAsync("CurrencySign");
         // Refresh before reading the guest so the balance and payment type checks below use
         // current data.
         await ContentStore.RefreshGuest();

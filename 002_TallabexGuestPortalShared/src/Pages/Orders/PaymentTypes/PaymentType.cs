@@ -26,8 +26,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Orders.PaymentTypes
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
-            var loungePayOnAccountResult = await SettingProvider.GetAsync("LoungePayOnAccount", false);
-            LoungePayOnAccount = loungePayOnAccountResult;
+            LoungePayOnAccount = await SettingProvider.GetAsync("LoungePayOnAccount", false);
             // Needs the cascading "Menu" value.
             IsLounge = Menu!.Type == StashTypeEnum.Lounge;
             

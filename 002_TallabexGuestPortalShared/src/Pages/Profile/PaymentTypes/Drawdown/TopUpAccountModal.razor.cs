@@ -25,10 +25,8 @@ public partial class TopUpAccountModal : BaseDialogView
 
     protected override async Task OnInitAsync()
     {
-        var currencySign = await SettingProvider
+        this.CurrencySign = await SettingProvider
             .GetOrNullAsync("CurrencySign");
-
-        this.CurrencySign = currencySign;
 
         await LoadCardsAsync();
 

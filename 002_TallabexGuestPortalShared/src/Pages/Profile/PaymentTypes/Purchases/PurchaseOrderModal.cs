@@ -23,8 +23,7 @@ public partial class PurchaseOrderModal : BaseDialogView
 
     protected override async Task OnInitAsync()
     {
-        var currencySign = await SettingProvider.GetOrNullAsync("CurrencySign");
-        CurrencySign = currencySign;
+        CurrencySign = await SettingProvider.GetOrNullAsync("CurrencySign");
 
         await LoadEventsAsync();
         await base.OnInitAsync();
