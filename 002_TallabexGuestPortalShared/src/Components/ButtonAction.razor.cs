@@ -22,7 +22,7 @@ public class ButtonAction : ComponentBase
 	{
 		__builder.OpenElement(0, "a");
 		// The anchor has no href, so the only action it performs is OnClick.
-		__builder.AddAttribute<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(1, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new System.Func<System.Threading.Tasks.Task>(async () =>
+		__builder.AddAttribute<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(1, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, new System.Func<System.Threading.Tasks.Task>(async () =>
         {
             await OnClick.InvokeAsync();
             return;

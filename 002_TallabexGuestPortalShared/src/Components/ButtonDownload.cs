@@ -29,7 +29,7 @@ public class ButtonDownload : ComponentBase
 		__builder.AddAttribute(1, "disabled", Disabled);
 		__builder.AddAttribute(2, "type", "button");
 		__builder.AddAttribute(3, "class", "btn-download w-fit inline-flex gap-1 items-center justify-center " + Class + " " + (Disabled ? "opacity-50" : ""));
-        __builder.AddAttribute<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(4, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, new System.Func<System.Threading.Tasks.Task>(() =>
+        __builder.AddAttribute<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(4, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, new System.Func<System.Threading.Tasks.Task>(() =>
         {
             return this.OnClick.InvokeAsync();
         })));

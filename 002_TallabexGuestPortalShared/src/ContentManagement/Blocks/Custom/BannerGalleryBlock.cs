@@ -101,7 +101,7 @@ public sealed class BannerGalleryBlock :
             __builder.AddAttribute(8, "SelectedIndex", this.SelectedSlide.Value);
             // Writing back into SelectedSlide keeps the carousel two-way bound and feeds the
             // AlreadySlided latch.
-            __builder.AddAttribute(9, "SelectedIndexChanged", EventCallback.Factory.Create<int>((object)this, __value => this.SelectedSlide.Value = __value));
+            __builder.AddAttribute(9, "SelectedIndexChanged", EventCallback.Factory.Create<int>(this, __value => this.SelectedSlide.Value = __value));
             __builder.AddAttribute(10, "PreviousButtonTemplate", (RenderFragment)(__builder2 =>
             {
                 __builder2.AddMarkupContent(11, "<button type=\"button\" class=\"bg-background text-text-primary rounded-full transition hover:opacity-70 w-9 h-9 shadow-brand-md z-10\"><i class=\"fa-solid fa-chevron-left\"></i></button>");

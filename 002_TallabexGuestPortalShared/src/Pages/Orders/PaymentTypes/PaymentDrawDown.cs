@@ -35,7 +35,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Orders.PaymentTypes
             builder.AddAttribute(6, "disabled", Menu!.OrderExpired);
             builder.AddAttribute(7, "type", "button");
             builder.AddAttribute(8, "class", "btn-action shrink-0 ml-auto h-auto");
-            builder.AddAttribute(9, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, TopUpAccount));
+            builder.AddAttribute(9, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, TopUpAccount));
             builder.AddContent(10, "Top Up");
             builder.CloseElement();
             builder.CloseElement();

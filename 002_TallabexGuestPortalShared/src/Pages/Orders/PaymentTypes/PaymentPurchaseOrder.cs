@@ -31,7 +31,7 @@ namespace Tallabex.GuestPortal.Shared.Pages.Orders.PaymentTypes
             builder.OpenElement(5, "button");
             builder.AddAttribute(6, "type", "button");
             builder.AddAttribute(7, "class", "btn-action shrink-0 ml-auto h-auto");
-            builder.AddAttribute(8, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>((object)this, AddNewPO));
+            builder.AddAttribute(8, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, AddNewPO));
             builder.AddContent(9, "Add PO Order");
             builder.CloseElement();
             builder.CloseElement();
