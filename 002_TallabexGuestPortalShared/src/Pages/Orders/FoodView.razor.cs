@@ -225,32 +225,29 @@ public partial class FoodView : BaseView
             {
                 // Cancelling without picking any course undoes the add made on opening, restoring
                 // the earlier choice of that type or clearing the matching selection.
-                if (addedOnOpen && basket.SelectedCourseItems.Count == 0 && previousItem is not null)
+                if (addedOnOpen && basket.SelectedCourseItems.Count == 0)
                 {
-                    Menu.ReplaceOrAddItem(basket, previousItem);
-                    var previousPackage = Menu.FilteredFoodMenuOptions()
-                        .Concat(Menu.FilteredKidsFoodMenuOptions())
-                        .FirstOrDefault(p => p.Id == previousItem.ProductId && p.SupplierId == previousItem.SupplierId);
-                    if (previousPackage is not null && previousPackage.Type == SuitePackageTypeEnum.Food)
+                    // The earlier line has the same type, so it is selected where the added one was.
+                    PackageDto? previousPackage = null;
+                    if (previousItem is not null)
                     {
-                        Menu.SelectFoodPackage(previousPackage);
+                        Menu.ReplaceOrAddItem(basket, previousItem);
+                        previousPackage = Menu.FilteredFoodMenuOptions()
+                            .Concat(Menu.FilteredKidsFoodMenuOptions())
+                            .FirstOrDefault(p => p.Id == previousItem.ProductId && p.SupplierId == previousItem.SupplierId);
                     }
-                    if (previousPackage is not null && previousPackage.Type == SuitePackageTypeEnum.KidsFood)
+                    else
                     {
-                        Menu.SelectKidsFoodPackage(previousPackage);
+                        Menu.RemoveItem(basket);
                     }
-                }
-                else if (addedOnOpen && basket.SelectedCourseItems.Count == 0)
-                {
-                    Menu.RemoveItem(basket);
 
                     if (basket.Type == SuitePackageTypeEnum.Food)
                     {
-                        Menu.SelectFoodPackage(null);
+                        Menu.SelectFoodPackage(previousPackage);
                     }
                     if (basket.Type == SuitePackageTypeEnum.KidsFood)
                     {
-                        Menu.SelectKidsFoodPackage(null);
+                        Menu.SelectKidsFoodPackage(previousPackage);
                     }
                 }
             }
